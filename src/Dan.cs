@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to Npc; all behaviour is inherited.
+/// </summary>
+public class Dan : Npc
+{
+
+}
