@@ -31,7 +31,7 @@ public class CinematicIntro : MonoBehaviour
 
         #endregion
 
-		if (state.stage == GameState.Stage.start)
+		if (state.stage == GameState.Stage.notStarted)
 		{
 			// The convention flavour skips the cinematic but still runs the intro dialogue and
 			// quest.

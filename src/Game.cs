@@ -151,7 +151,7 @@ public class Game : MonoBehaviour
         FadeIn();
         settings.audioMixer.FindSnapshot("Default").TransitionTo(1f);
         // A new game starts at 0.24 of a day.
-        if(state.stage == GameState.Stage.initial)
+        if(state.stage == GameState.Stage.notStarted)
             state.dayProgression = 1f * 0.24f;
         
         lastMousePosition = Input.mousePosition;

@@ -4,7 +4,6 @@ using UnityEngine;
 using IO = System.IO;
 using Text = System.Text;
 using static Game;
-using static UiCraft;
 
 [CreateAssetMenu(fileName = "Data", menuName = "ScriptableObjects/GameStateScriptableObject", order = 1)]
 [System.Serializable]

@@ -1,7 +1,6 @@
 using Cysharp.Threading.Tasks;
 using UnityEngine;
 using static Game;
-using static UiDialogue;
 
 
 public class GemOfBlackTowerItem : Item

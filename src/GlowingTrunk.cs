@@ -1,5 +1,4 @@
 using UnityEngine;
-using static UiNotification;
 using static Game;
 
 public class GlowingTrunk : MonoBehaviour

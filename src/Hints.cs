@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using static UiNotification;
 using static Game;
 
 public class Hints : MonoBehaviour

@@ -2,7 +2,6 @@ using Cysharp.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using static Game;
-using static UiNotification;
 using static PlayerController;
 
 public class HotAirBalloon : Vehicule

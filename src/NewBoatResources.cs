@@ -1,5 +1,5 @@
 using UnityEngine;
-using Garleria.DialogueSystem;
+using Garleria;
 
 /// <summary>
 /// A pickup that appears only while Dima is angry. Choosing "makeNewBoat" rebuilds the toy boat;

@@ -5,7 +5,7 @@ using UnityEngine.AI;
 using System;
 using System.Threading;
 using Cysharp.Threading.Tasks;
-using Garleria.DialogueSystem;
+using Garleria;
 
 /// <summary>
 /// Base villager. It persists its state in the game state by object name, runs an async daily

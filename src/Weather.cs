@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Bakery;
 
 /// <summary>
 /// Drives time of day and samples lighting, fog and ambient colours from rows of the dayCycles

@@ -70,6 +70,7 @@ public class WindowNotebookMap : Window
             buttons.Add(uiItemCamp.button);
         }
         MakeNavigation(buttons);
+        PositionFlintHead();
     }
 
     /// <summary>

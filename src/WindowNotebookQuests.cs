@@ -59,7 +59,7 @@ public class WindowNotebookQuests : Window
             uiItemQuest.title.text = Game.Instance.Translate("quest_" + questState.id + "_title");
               
             // Repair progress is shown only on the main island, where the repairables exist.
-            if (questState.id == GameState.QuestID.feedingFlint && Game.Instance.state.map == Game.Map.mainIsland)
+            if (questState.id == Quest.Id.maintainPark && Game.Instance.state.map == Game.Map.mainIsland)
             {
                 // Fraction of collected repairables, e.g. 3 of 8 gives 38%; an empty list divides
                 // by zero.

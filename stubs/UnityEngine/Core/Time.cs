@@ -1,0 +1,24 @@
+// Stand-in for UnityEngine.Time (Unity engine, not available here): simulated time, advanced by Engine.Frame.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float deltaTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
+        public static float time { get; internal set; }
+        public static float unscaledTime { get; internal set; }
+        public static float realtimeSinceStartup { get; internal set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; internal set; }
+        public static float fixedTime { get { return time; } }
+
+        internal static void ResetClock()
+        {
+            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0f;
+            fixedDeltaTime = 0.02f;
+            timeScale = 1f;
+            frameCount = 0;
+        }
+    }
+}

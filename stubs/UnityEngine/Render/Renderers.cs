@@ -1,0 +1,34 @@
+// Stand-in for UnityEngine.Renderer/MeshRenderer/TrailRenderer, Material, Sprite, Font (Unity engine, not available here): inert, records what is set.
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+        public Color color = new Color(1f, 1f, 1f, 1f);
+        public Material() { name = "Material"; }
+        public Material(Material source) { name = source.name; color = source.color; }
+    }
+
+    public class Sprite : Object { }
+
+    public class Font : Object { }
+
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+        private Material shared;
+        public Material sharedMaterial { get { return shared; } set { shared = value; } }
+        public Material material
+        {
+            get { if (shared == null) shared = new Material { name = "Default-Material" }; return shared; }
+            set { shared = value; }
+        }
+        public Bounds bounds { get { return new Bounds(transform.position, new Vector3(1f, 1f, 1f)); } }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class TrailRenderer : Renderer
+    {
+        public bool emitting = true;
+    }
+}
