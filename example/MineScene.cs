@@ -1,8 +1,13 @@
-// The host's builder of the Mine scene.
+// The host's builder of the Mine scene: the Game managers with the island's player, camera rig and notebook
+// cover, on a smaller ground at the island's coordinates, since the player keeps the position it entered at
+// (Game.LoadMap has set state.map to mine and saved before loading it).
+using UnityEngine;
+
 public static class MineScene
 {
     public static void Build()
     {
         var game = Make.Managers();
+        IslandScene.Common(game, new Vector3(400, 1, 400));
     }
 }
