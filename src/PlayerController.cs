@@ -216,10 +216,10 @@ public class PlayerController : MonoBehaviour
         if (freeze)
             return;
 
-        Vector3 vel = transform.position;
-
         // Ground may be absent; clamping happens before the new position is computed.
         Game.Instance.ground?.Clamp(transform);
+
+        Vector3 vel = transform.position;
 
         smoothedAcceleration = Vector3.Lerp(smoothedAcceleration, acceleration, 0.2f);
 
