@@ -5,15 +5,26 @@ using UnityEngine.Rendering;
 using UnityEngine.Rendering.Universal;
 using UnityEngine.UI;
 
-public static class IslandScene
+public static partial class IslandScene
 {
     public static void Build()
     {
         var game = Make.Managers();
-        // Wider than the walkable island would be: PlayerController.Move undoes Ground.Clamp, so the ground
-        // itself has to stay under the player (off it, SecurityNet lifts the player onto its own collider).
         Common(game, new Vector3(1000, 1, 1000));
+        var canvas = game.hud.transform.parent;
+        Life(game, canvas);
+        Notebook(game, canvas);
+        Camps(game, canvas);
+        Story(game, canvas);
+        Rides(game, canvas);
     }
+
+    // The parts each area of the island adds (villagers and nature, notebook, camps, story, rides).
+    static partial void Life(Game game, Transform canvas);
+    static partial void Notebook(Game game, Transform canvas);
+    static partial void Camps(Game game, Transform canvas);
+    static partial void Story(Game game, Transform canvas);
+    static partial void Rides(Game game, Transform canvas);
 
     // What every playable map holds: a flat ground of the given size (top at y = 0), the player, the rig, the cover.
     public static void Common(Game game, Vector3 groundSize)

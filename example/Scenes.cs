@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.Events;
 using UnityEngine.InputSystem;
 using UnityEngine.Rendering;
@@ -171,5 +172,27 @@ public static class Make
                 tex.SetPixel(x, y, new Color(light, light, light, y >= 225 ? light : 0.5f));
         }
         return tex;
+    }
+
+    // A villager as its prefab holds it: the Npc script (or a subclass), Interactable with its dialogue script,
+    // agent, obstacle, animator, a trigger to talk in, a body collider, and the rig's head and gaze children.
+    public static T Villager<T>(string name, Vector3 position, string dialogue = null, bool spawned = true) where T : Npc
+    {
+        var go = Obj(name, null, position);
+        go.AddComponent<CapsuleCollider>().center = Vector3.up;
+        var talk = go.AddComponent<SphereCollider>();
+        talk.isTrigger = true;
+        talk.radius = 1.5f;
+        go.AddComponent<NavMeshAgent>();
+        go.AddComponent<NavMeshObstacle>().enabled = false;
+        go.AddComponent<Animator>();
+        var inter = go.AddComponent<Interactable>();
+        inter.dialogue = Dialogue(dialogue ?? name);
+        var head = Obj("Head", Obj("Spine", Obj("Hips", Obj("Rig", go.transform).transform).transform).transform, position + Vector3.up * 1.7f);
+        Obj("Gaze", go.transform, position + Vector3.up * 1.7f + Vector3.forward);
+        var npc = go.AddComponent<T>();
+        npc.alreadySpawned = spawned;
+        npc.buildingsWanted = new List<Buildable.Role>();
+        return npc;
     }
 }
