@@ -18,6 +18,18 @@ public abstract class HostTest : IDisposable
     // Boots and plays a new game in slot 1, up to the island.
     protected void NewGame(bool demo = false) { Boot(demo); Do("wait 5", "click Play", "click Slot1", "wait 3"); }
 
+    // Boots and loads slot 1 from a save made past the intro (setup may change it first): free play on the island.
+    protected void Island(Action<GameState> setup = null, bool demo = false)
+    {
+        Boot(demo);
+        Do("wait 5");
+        Host.state.Reset();
+        Host.state.stage = GameState.Stage.didIntro;
+        setup?.Invoke(Host.state);
+        Host.state.Save("slot1");
+        Do("click Play", "click Slot1", "wait 3");
+    }
+
     public void Dispose()
     {
         Engine.Reset();
