@@ -92,7 +92,7 @@ public static class Host
             case "hold": Inputs.Perform(w[1]); Run(F(w[2])); Inputs.Release(w[1]); Engine.Frame(); break;
             case "move": Inputs.SetValue("Move", new Vector2(F(w[1]), F(w[2]))); Run(F(w[3])); Inputs.SetValue("Move", Vector2.zero); Engine.Frame(); break;
             case "walkto": WalkTo(w[1], w.Length > 2 ? F(w[2]) : 30f); break;
-            case "click": Find<Button>(w[1]).Press(); Engine.Frame(); break;
+            case "click": Find<Button>(w[1], w.Length > 2 ? int.Parse(w[2]) : 1).Press(); Engine.Frame(); break;
             case "toggle": Find<Toggle>(w[1]).isOn = w[2] == "on"; Engine.Frame(); break;
             case "slide": Find<Slider>(w[1]).value = F(w[2]); Engine.Frame(); break;
             case "choose": Find<Dropdown>(w[1]).value = int.Parse(w[2]); Engine.Frame(); break;
@@ -113,10 +113,10 @@ public static class Host
         for (int i = 0; i < frames && !quit; i++) Engine.Frame();
     }
 
-    public static T Find<T>(string name) where T : Component
+    // The n-th active object of that name holding a T (list rows share their prefab's name).
+    public static T Find<T>(string name, int n = 1) where T : Component
     {
-        var go = GameObject.Find(name);
-        var c = go ? go.GetComponent<T>() : null;
+        var c = Engine.AllGameObjects.Where(o => o.name == name && o.activeInHierarchy).Select(o => o.GetComponent<T>()).Where(x => x != null).Skip(n - 1).FirstOrDefault();
         if (c == null) throw new ArgumentException("no " + typeof(T).Name + " named " + name);
         return c;
     }

@@ -139,6 +139,9 @@ public static class Make
         refs.notification = Prefab<Message>("Notification");
         refs.captionIcon = Prefab<CaptionIcon>("CaptionIcon");
         refs.colors = Add<Colors>("Colors");
+        refs.colors.danger = new Color(0.8f, 0.2f, 0.2f);
+        refs.colors.grey = new Color(0.5f, 0.5f, 0.5f);
+        refs.colors.accent = new Color(0.2f, 0.6f, 0.3f);
         refs.loadingText = Obj("LoadingText", canvas);
         refs.loadingText.SetActive(false);
         refs.sleepText = Obj("SleepText", canvas);

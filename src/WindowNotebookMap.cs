@@ -74,13 +74,12 @@ public class WindowNotebookMap : Window
     }
 
     /// <summary>
-    /// The position marker shows only with the surveying skill and is hidden first so it stays off
-    /// without it.
+    /// The position marker shows only with the surveying skill.
     /// </summary>
     public void PositionFlintHead()
     {
         bool hasSkill = Game.Instance.state.skills.Contains(Game.SkillID.surveying);
-        flintHead.SetActive(false);
+        flintHead.SetActive(hasSkill);
 
         if (!hasSkill)
         {

@@ -7,7 +7,7 @@ using static Game;
 // Rules under J2-J5: translation, inventory and experience, on the island the host builds.
 public class GameRulesTests : HostTest
 {
-    public GameRulesTests() { NewGame(); }
+    public GameRulesTests() { Island(); }
 
     [Fact]
     public void Translate_FillsKeysFromTheBindings_ThenTheRestInOrder_AndLeavesUnknownSlugs()

@@ -16,7 +16,7 @@ public class SavingTests : HostTest
     [Fact]
     public void Island_AutosavesEvery30Seconds_SavesWhenLeaving_AndRestoresOnLoad()
     {
-        NewGame();
+        Island();
         Do("move 1 0 2", "wait 1");
         Vector3 moved = Game.player.transform.position;
         Assert.True(moved.x > 3.5f);

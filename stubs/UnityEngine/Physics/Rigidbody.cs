@@ -19,6 +19,9 @@ namespace UnityEngine
         public Vector3 lastForce;
         public ForceMode lastForceMode;
         public int forceCount;
+        // Sum of the forces asked for during the current frame's physics step.
+        public Vector3 stepForce;
+        int stepFrame = -1;
 
         public Vector3 velocity
         {
@@ -43,6 +46,8 @@ namespace UnityEngine
             lastForce = force;
             lastForceMode = mode;
             forceCount++;
+            if (stepFrame != Time.frameCount) { stepFrame = Time.frameCount; stepForce = Vector3.zero; }
+            stepForce += force;
             sleeping = false;
             if (mode == ForceMode.VelocityChange && !isKinematic) m_Velocity += force;
         }

@@ -1,0 +1,90 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static GameState;
+
+// J32-J34: the hot air balloon, the mine (map triggers, door, wagon, crane) and the cable car.
+public class RideTests : HostTest
+{
+    private void Mine(Vector3 at) { Island(s => { s.map = Game.Map.mine; s.playerPosition = at; }); }
+    private int Count(string text) { return Regex.Matches(Out, Regex.Escape(text)).Count; }
+    private Transform Player { get { return Game.player.transform; } }
+
+    [Fact]
+    public void Balloon_ShowsAfterPilgrimPeak_FliesOnInput_SleepsInMenus_LandsAtSpawn_AndKeepsItsPosition()
+    {
+        Island();
+        Assert.Null(GameObject.Find("HotAirBalloon"));
+        Assert.NotNull(Game.refs.hotAirBalloon);
+
+        Island(s => { s.quests.Add(new QuestState(Quest.Id.meetAtPilgrimPeak, true)); s.playerPosition = new Vector3(-25, 0, -19); });
+        var balloon = Game.refs.hotAirBalloon;
+        Do("walkto HotAirBalloon 5", "press Action", "wait 1");
+        Assert.Contains("[notification] Hold Space to fly up, press Q to land", Out);
+        Assert.Equal(balloon.transform, Player.parent);
+        Assert.Equal(balloon.buoyancyForce - 8, balloon.rb.stepForce.y, 3);
+        Game.inputs.Perform("Jump");
+        Do("wait 0.1");
+        Assert.Equal(balloon.buoyancyForce + balloon.jumpForce, balloon.rb.stepForce.y, 3);
+        Game.inputs.Release("Jump");
+        Game.inputs.SetValue("Move", new Vector2(1, 0));
+        Do("wait 0.1");
+        Assert.Equal(new Vector3(balloon.moveForce, balloon.buoyancyForce, 0), balloon.rb.stepForce);
+        Game.inputs.SetValue("Move", Vector2.zero);
+        Do("press Menu", "wait 0.1");
+        Assert.True(balloon.rb.IsSleeping());
+        Do("press Menu", "wait 0.1");
+        Assert.False(balloon.rb.IsSleeping());
+
+        Do("press Clear", "wait 0.5");
+        Assert.Null(Player.parent);
+        Assert.True(Vector3.Distance(balloon.spawn.position, Player.position) < 0.5f);
+        Do("walkto HotAirBalloon 5", "press Action", "wait 0.5");
+        balloon.transform.position = new Vector3(-25, 12, -30);
+        Do("wait 0.1", "press Clear", "wait 0.5");
+        Assert.Equal(1, Count("[notification] You can now call the balloon from any camp fire"));
+        Assert.Equal(1, Count("[achievement] HOT_AIR_BALLOON"));
+
+        Do("press Menu", "click MainMenu", "wait 3", "click Play", "click Slot1", "wait 3");
+        Assert.Equal(new Vector3(-25, 12, -30), Game.refs.hotAirBalloon.transform.position);
+    }
+
+    [Fact]
+    public void Mine_TriggersLoadTheOtherMap_DoorOpensForTheWagon_WagonRidesToItsEnd_CraneIsDriven()
+    {
+        Island(s => s.playerPosition = new Vector3(-100, 0, 105));
+        Do("move 0 1 2", "wait 3");
+        Assert.Equal("Mine", SceneManager.GetActiveScene().name);
+        Assert.Contains("\"map\":1", Game.state.ReadSlot("slot1").Replace(" ", ""));
+
+        var wagon = Object.FindObjectOfType<MineWagon>();
+        var door = GameObject.Find("MineDoor").GetComponent<Animator>();
+        Do("walkto MineWagon 20", "press Action");
+        Assert.Equal(wagon.transform, Player.parent);
+        Do("hold Jump 3");
+        Assert.True(wagon.speed <= wagon.maxSpeed / 2 + wagon.strength);
+        bool opened = false;
+        for (int i = 0; i < 600 && Player.parent; i++) { Do("wait 0.05"); opened |= door.GetBool("open"); }
+        Assert.True(opened);
+        Assert.False(door.GetBool("open"));
+        Assert.Null(Player.parent);
+        Assert.True(Vector3.Distance(wagon.spline.transform.TransformPoint(wagon.spline.nodes[1].position), Player.position) < 1.5f);
+
+        var crane = Object.FindObjectOfType<MineCrane>();
+        Do("walkto MineCrane 30", "press Action", "wait 1");
+        Assert.Equal(crane.seat, Player.parent);
+        Do("move 1 0 1", "move 0 -1 1", "hold Jump 0.5");
+        Assert.Equal(65f, crane.boom.transform.localEulerAngles.y, 0);
+        Assert.Equal(-1.4f, crane.hook.transform.localPosition.y, 1);
+        Assert.Equal(3.25f, crane.cable.transform.localScale.y, 2);
+        Assert.True(crane.troley.transform.localPosition.x < 0);
+        Do("press Clear", "wait 0.5");
+        Assert.True(Vector3.Distance(crane.spawn.position, Player.position) < 0.5f);
+
+        Do("walkto MineExit 40", "wait 3");
+        Assert.Equal("Game", SceneManager.GetActiveScene().name);
+    }
+}
