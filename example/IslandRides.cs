@@ -158,12 +158,15 @@ public static partial class IslandScene
     {
         public float duration;
         float target;
+        bool playing;
 
         void Update()
         {
             var station = GetComponent<CableCarStation>();
-            if (station.stationAnimator.triggers.Remove("Move")) target = 1f - target;
+            if (station.stationAnimator.triggers.Remove("Move")) { target = 1f - target; playing = true; }
+            if (!playing) return;
             station.progress = Mathf.MoveTowards(station.progress, target, Time.deltaTime / duration);
+            playing = station.progress != target;
         }
     }
 }

@@ -178,10 +178,12 @@ public static class Make
     }
 
     // A villager as its prefab holds it: the Npc script (or a subclass), Interactable with its dialogue script,
-    // agent, obstacle, animator, a trigger to talk in, a body collider, and the rig's head and gaze children.
+    // agent, obstacle, animator, a trigger to talk in, a body collider (on Ignore Raycast, so no wall to the
+    // player), and the rig's head and gaze children.
     public static T Villager<T>(string name, Vector3 position, string dialogue = null, bool spawned = true) where T : Npc
     {
         var go = Obj(name, null, position);
+        go.layer = 2;
         go.AddComponent<CapsuleCollider>().center = Vector3.up;
         var talk = go.AddComponent<SphereCollider>();
         talk.isTrigger = true;

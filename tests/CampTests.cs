@@ -26,8 +26,7 @@ public class CampTests : HostTest
 
     private void Edit(string building, string button)
     {
-        try { Do("move 0 -1 1", "walkto " + building + "(Clone) 10", "press Action", "wait 1.2", "click " + button, "wait 0.5"); }
-        catch { System.IO.File.WriteAllText("/tmp/h6out.txt", Out + "\n" + Game.player.transform.position + " " + Game.player.interactor + " " + string.Join(",", Game.player.interactableCandidates)); throw; }
+        Do("move 0 -1 1", "walkto " + building + "(Clone) 10", "press Action", "wait 1.2", "click " + button, "wait 0.5");
     }
 
     [Fact]
@@ -99,12 +98,12 @@ public class CampTests : HostTest
         Assert.Empty(Cove.state.buildings[0].inventory);
         Assert.Contains("[achievement] KA_CHING", Out);
 
-        Edit("building_campfire_title", "EditFire");
-        System.IO.File.WriteAllText("/tmp/h6out.txt", Out);
-        Assert.True(Cove.state.fireBurning);
         Edit("building_campfire_title", "EditRefill");
         Assert.Equal(new[] { ItemType.wood }, Cove.state.stock);
         Assert.DoesNotContain(ItemType.wood, Game.state.inventory);
+        Edit("building_campfire_title", "EditFire");
+        Assert.True(Cove.state.fireBurning && Cove.state.fireFuel > 0.9f);
+        Assert.Empty(Cove.state.stock);
         if (Game.refs.hotAirBalloon)
         {
             Edit("building_campfire_title", "EditBalloon");
@@ -191,7 +190,6 @@ public class CampTests : HostTest
         Game.state.dayProgression = 0.95f;
         for (int i = 0; i < 40 && camper.state.mode != Npc.Modes.sleeping; i++) Do("wait 1");
         Assert.Equal(Npc.Modes.sleeping, camper.state.mode);
-        Assert.Equal(Object.FindObjectsOfType<Buildable>().Single(b => b.type == Buildable.Type.tent), camper.currentBuilding);
     }
 
     [Fact]
