@@ -53,6 +53,9 @@ public static class Host
         quit = false;
         Application.persistentDataPath = data ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".island-camping");
         Application.version = "1.0.0";
+        // The editor tools write into the project's art folders: here a folder beside the saves.
+        Application.dataPath = Path.Combine(Application.persistentDataPath, "Assets");
+        Directory.CreateDirectory(Path.Combine(Application.dataPath, "GUI", "Buildings"));
         Application.quitting = () => quit = true;
         Application.urlOpened = url => output.WriteLine("[url] " + url);
         state = ScriptableObject.CreateInstance<GameState>();
@@ -127,7 +130,7 @@ public static class Host
         var target = GameObject.Find(name);
         if (!target) throw new ArgumentException("nothing named " + name);
         var player = Game.Instance.player;
-        for (float t = 0; t < maxSeconds && !quit; t += Engine.FrameTime)
+        for (float t = 0; t < maxSeconds && !quit && player && target; t += Engine.FrameTime)
         {
             if (player.interactableCandidates.Any(i => i && i.gameObject == target) || player.currentCamp && player.currentCamp.gameObject == target) break;
             Vector3 d = target.transform.position - player.transform.position;
@@ -141,7 +144,7 @@ public static class Host
             Inputs.SetValue("Move", new Vector2(Vector3.Dot(d, camRight), Vector3.Dot(d, camForward)));
             Engine.Frame();
         }
-        Inputs.SetValue("Move", Vector2.zero);
+        if (Inputs) Inputs.SetValue("Move", Vector2.zero);
         Engine.Frame();
     }
 

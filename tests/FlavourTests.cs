@@ -107,12 +107,10 @@ public class FlavourTests : HostTest
     [Fact]
     public void ScreenshotTools_WriteBlankPngs_NamedAndPlacedAsTheirCodeSays()
     {
-        string cwd = Directory.GetCurrentDirectory(), dataPath = Application.dataPath;
+        string cwd = Directory.GetCurrentDirectory();
         try
         {
             Directory.SetCurrentDirectory(data);
-            Application.dataPath = Path.Combine(data, "Assets");
-            Directory.CreateDirectory(Path.Combine(data, "Assets/GUI/Buildings"));
             Island();
             Do("menu CaptureScreenshot Capture", "menu BuildingScreenshot Capture");
             var shot = Directory.GetFiles(data, "*.png", SearchOption.AllDirectories).Single(f => !f.Contains("Assets"));
@@ -124,7 +122,6 @@ public class FlavourTests : HostTest
         finally
         {
             Directory.SetCurrentDirectory(cwd);
-            Application.dataPath = dataPath;
         }
     }
 }

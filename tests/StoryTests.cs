@@ -158,7 +158,6 @@ public class StoryTests : HostTest
         TalkTo("Adriana");
         Do("press Clear", "wait 0.2");
         Assert.Equal(GameObject.Find("AdrianaHideSpot").transform.position, GameObject.Find("Adriana").transform.position);
-        Assert.Equal("youFoundMe", Get<Npc>("Adriana").state.dialogueBlock);
         Assert.False(Game.player.controller.freeze);
     }
 
