@@ -725,17 +725,8 @@ public static class IslandScene
         nanna.OutroPosition = Spot("NannaOutroSpot", outro.transform.position + new Vector3(0, 0, 3.5f));
         var endGame = Make.Add<EndGameTrigger>("EndGameTrigger").gameObject;
         endGame.SetActive(false);
-        // The balloon comes from the rides hook (built after this one); the outro timeline's last track enables the end-game trigger.
-        Action<EnginePhase> timeline = null;
-        timeline = phase =>
-        {
-            if (!outro) { Engine.Phase -= timeline; return; }
-            if (phase != EnginePhase.EarlyUpdate) return;
-            if (!outro.hotAirBalloon) outro.hotAirBalloon = game.refs.hotAirBalloon;
-            var d = outro.playableDirector;
-            if (d.time >= d.duration && !endGame.activeSelf && game.state.stage == GameState.Stage.didTurtleRock) endGame.SetActive(true);
-        };
-        Engine.Phase += timeline;
+        var track = outro.gameObject.AddComponent<OutroTimeline>();
+        track.endGame = endGame;
 
         // Scripted villagers and what their quests move or show.
         var adriana = Villager<Adriana>("Adriana");
@@ -880,6 +871,7 @@ public static class IslandScene
         balloon.seat = Make.Obj("Seat", balloon.transform, new Vector3(-25, 1, -25)).transform;
         balloon.spawn = Make.Obj("BalloonSpawn", null, new Vector3(-25, 0, -21)).transform;
         game.refs.hotAirBalloon = balloon;
+        UnityEngine.Object.FindObjectOfType<CinematicOutro>().hotAirBalloon = balloon;
 
         RideMapTrigger("MineEntrance", new Vector3(-100, 1, 110), Game.Map.mine);
         CableCar(new Vector3(120, 0, -20));
@@ -1012,6 +1004,18 @@ public static class IslandScene
         demo.windowEndDemo = end;
         game.refs.demo = demo;
         return demo;
+    }
+
+    // Stands in for the outro timeline's last track, which enables the end-game trigger at its end.
+    class OutroTimeline : MonoBehaviour
+    {
+        public GameObject endGame;
+
+        void Update()
+        {
+            var d = GetComponent<CinematicOutro>().playableDirector;
+            if (d.time >= d.duration && !endGame.activeSelf && Game.Instance.state.stage == GameState.Stage.didTurtleRock) endGame.SetActive(true);
+        }
     }
 
     // Stands in for the station's animation clip: each Move trigger carries the progress to the other end.
