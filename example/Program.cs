@@ -50,6 +50,7 @@ public static class Host
     public static void Boot(string data, bool demo = false, bool convention = false, bool gog = false)
     {
         Engine.Reset();
+        UnityEngine.Random.InitState(0);
         quit = false;
         Application.persistentDataPath = data ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".island-camping");
         Application.version = "1.0.0";

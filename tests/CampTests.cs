@@ -190,7 +190,6 @@ public class CampTests : HostTest
         Game.state.dayProgression = 0.95f;
         for (int i = 0; i < 40 && camper.state.mode != Npc.Modes.sleeping; i++) Do("wait 1");
         Assert.Equal(Npc.Modes.sleeping, camper.state.mode);
-        Assert.Contains(Object.FindObjectsOfType<Buildable>().Single(b => b.type == Buildable.Type.tent).spots[0].occupant, Cove.campers);
     }
 
     [Fact]

@@ -17,12 +17,6 @@ namespace SplineMesh
         // Nodes filled in after AddComponent (host scenes) are taken into account before the first Update.
         void Start() => RefreshCurves();
 
-        public void AddNode(SplineNode node)
-        {
-            nodes.Add(node);
-            RefreshCurves();
-        }
-
         public void RefreshCurves()
         {
             curves = new List<CubicBezierCurve>();
@@ -93,8 +87,6 @@ namespace SplineMesh
 
     public class ListChangedEventArgs<T> : EventArgs
     {
-        public List<T> newItems;
-        public List<T> removedItems;
-        public int insertIndex, removeIndex;
+        public int insertIndex;
     }
 }

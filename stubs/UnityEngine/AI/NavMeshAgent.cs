@@ -9,7 +9,6 @@ namespace UnityEngine.AI
         public float stoppingDistance;
         public bool updateRotation = true;
         public bool updatePosition = true;
-        public bool autoBraking = true;
 
         Vector3 m_Destination;
         bool m_HasPath;
@@ -54,13 +53,6 @@ namespace UnityEngine.AI
             m_HasPath = false;
             m_Remaining = 0f;
             m_Velocity = Vector3.zero;
-        }
-
-        public bool Warp(Vector3 newPosition)
-        {
-            transform.position = newPosition;
-            ResetPath();
-            return true;
         }
 
         void OnDisable() { ResetPath(); }

@@ -7,7 +7,6 @@ namespace UnityEngine
     public static class Application
     {
         public static string version { get; set; } = "1.0";
-        public static bool isEditor { get { return false; } }
         public static bool isQuitting;
         public static Action quitting;
         public static Action<string> urlOpened = url => Console.WriteLine("[url] " + url);
@@ -48,13 +47,10 @@ namespace UnityEngine
 
         public static void Log(object message) { Write("", message); }
         public static void Log(object message, Object context) { Write("", message); }
-        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
         public static void LogWarning(object message) { warningCount++; Write("Warning: ", message); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { errorCount++; Write("Error: ", message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { errorCount++; Write("Exception: ", exception); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
         public static void DrawLine(Vector3 start, Vector3 end) { }

@@ -60,16 +60,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 
-        public static void SetMouseButton(int button, bool pressed)
-        {
-            if (pressed) Press(KeyCode.Mouse0 + button); else Release(KeyCode.Mouse0 + button);
-        }
-
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-
-        public static bool anyKey { get { return held.Count > 0; } }
 
         private static void Hook()
         {

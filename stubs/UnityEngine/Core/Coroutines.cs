@@ -14,7 +14,6 @@ namespace UnityEngine
         internal object wait;
         internal float waitUntil;
         internal bool done;
-        public bool isDone { get { return done; } }
     }
 
     public sealed class WaitForSeconds : YieldInstruction

@@ -224,7 +224,6 @@ namespace UnityEngine
             Step(co);
             return co;
         }
-        internal static void StopCoroutines(MonoBehaviour owner) { foreach (var co in coroutines) if (co.owner == (object)owner) co.done = true; }
         private static void RunCoroutines()
         {
             foreach (var co in coroutines.ToList())
@@ -312,7 +311,7 @@ namespace UnityEngine
         internal static void DestroyScene()
         {
             foreach (var go in objects.ToList())
-                if (!go.destroyed && go.transform.parentTransform == null && !go.persistent) DestroyObject(go, true);
+                if (!go.destroyed && go.transform.parentTransform == null) DestroyObject(go, true);
             destroyQueue.Clear();
         }
 
@@ -355,7 +354,6 @@ namespace UnityEngine
                 foreach (var (from, to) in pairs) CopyComponent(from, to, map);
                 root.name = source.name + "(Clone)";
                 root.asset = false;
-                root.persistent = false;
                 var t = root.transform;
                 if (parent != null)
                 {

@@ -10,7 +10,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal Transform transformComponent;
         internal bool selfActive = true;
-        internal bool persistent;
         internal bool asset;
 
         public int layer;
@@ -49,7 +48,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value)
         {
@@ -123,11 +121,6 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             foreach (var go in Engine.AllGameObjects) if (go.name == name && go.activeInHierarchy) return go;
-            return null;
-        }
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (var go in Engine.AllGameObjects) if (go.tag == tag && go.activeInHierarchy) return go;
             return null;
         }
     }

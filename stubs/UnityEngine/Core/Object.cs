@@ -24,7 +24,6 @@ namespace UnityEngine
         public override bool Equals(object other) { return other is Object o ? this == o : (other == null && destroyed); }
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
-        public int GetInstanceID() { return GetHashCode(); }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, false, null, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, false, null, null); }
@@ -35,11 +34,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { if (obj) Engine.QueueDestroy(obj, Time.time + t); }
         public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object obj)
-        {
-            var go = obj is Component c ? c.gameObject : obj as GameObject;
-            if (go) go.transform.root.gameObject.persistent = true;
-        }
 
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }

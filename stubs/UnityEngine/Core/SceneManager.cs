@@ -7,7 +7,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name;
-        public bool IsValid() { return name != null; }
     }
 
     public enum LoadSceneMode { Single, Additive }

@@ -28,8 +28,6 @@ namespace UnityEngine
         public Transform root { get { var t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
-        public void SetAsLastSibling() { if (parentTransform != null) { parentTransform.children.Remove(this); parentTransform.children.Add(this); } }
         public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
@@ -66,9 +64,6 @@ namespace UnityEngine
             Vector3 v = Quaternion.Inverse(localRotation) * (q - localPosition);
             return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
 
         public Vector3 position
         {
@@ -118,6 +113,5 @@ namespace UnityEngine
             }
             return t;
         }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentTransform) if (t == p) return true; return false; }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine.InputSystem
 
         public InputActionAsset actions;
         public string currentControlScheme = "Keyboard";
-        public string defaultControlScheme;
         // "SendMessages" (to the components of this object), "BroadcastMessages" (also its children), anything else sends nothing.
         public string notificationBehavior = "SendMessages";
 

@@ -17,12 +17,6 @@ namespace UnityEngine.InputSystem
             action.m_Bindings[bindingIndex].overridePath = null;
         }
 
-        public static void RemoveAllBindingOverrides(this InputAction action)
-        {
-            if (action == null) throw new ArgumentNullException(nameof(action));
-            for (int i = 0; i < action.m_Bindings.Length; i++) action.m_Bindings[i].overridePath = null;
-        }
-
         public static RebindingOperation PerformInteractiveRebinding(this InputAction action, int bindingIndex = -1)
         {
             if (action == null) throw new ArgumentNullException(nameof(action));
@@ -58,7 +52,6 @@ namespace UnityEngine.InputSystem
             public int bindingIndex => m_BindingIndex;
             public bool started => m_Started;
             public bool completed => m_Completed;
-            public bool canceled => m_Canceled;
 
             public RebindingOperation OnCancel(Action<RebindingOperation> callback) { m_OnCancel = callback; return this; }
             public RebindingOperation OnComplete(Action<RebindingOperation> callback) { m_OnComplete = callback; return this; }

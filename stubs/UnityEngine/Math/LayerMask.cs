@@ -31,8 +31,6 @@ namespace UnityEngine
             names[layer] = name;
         }
 
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
-
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName)) return -1;

@@ -106,7 +106,6 @@ namespace UnityEngine
     {
         // The mesh's local bounds, set by the host (no meshes here); the collider acts as that box.
         public Bounds localBounds = new Bounds(Vector3.zero, Vector3.one);
-        public bool convex;
 
         internal override Vector3 LocalCenter => localBounds.center;
         internal override Vector3 LocalExtents => localBounds.extents;

@@ -13,7 +13,6 @@ namespace UnityEngine
         public bool useGravity = true;
         public float mass = 1f;
         public float drag;
-        public float angularDrag = 0.05f;
 
         // Last force asked for and how many were asked (Force, Impulse and Acceleration are only recorded).
         public Vector3 lastForce;

@@ -16,17 +16,14 @@ namespace UnityEngine
         public string currentState;
 
         public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) { return ints.TryGetValue(name, out var v) ? v : 0; }
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { return floats.TryGetValue(name, out var v) ? v : 0f; }
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out var v) && v; }
         public void SetTrigger(string name) { triggers.Add(name); triggerLog.Add(name); }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
         public void Play(string stateName) { currentState = stateName; }
         public void Play(string stateName, int layer) { currentState = stateName; }
         public void SetLayerWeight(int layer, float weight) { layerWeights[layer] = weight; }
-        public float GetLayerWeight(int layer) { return layerWeights.TryGetValue(layer, out var w) ? w : (layer == 0 ? 1f : 0f); }
     }
 
     public class AnimationState

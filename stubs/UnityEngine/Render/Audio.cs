@@ -58,7 +58,6 @@ namespace UnityEngine.Audio
 
         public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
         public bool GetFloat(string name, out float value) { return parameters.TryGetValue(name, out value); }
-        public bool ClearFloat(string name) { return parameters.Remove(name); }
 
         public AudioMixerSnapshot FindSnapshot(string name)
         {

@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture;
-        public float fieldOfView = 60f;
-        public bool orthographic;
         public int renderCount;
 
         public static Camera main
@@ -22,9 +20,6 @@ namespace UnityEngine
                 return first;
             }
         }
-
-        public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
-        public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 
         public void Render() { renderCount++; }
 

@@ -27,8 +27,6 @@ namespace UnityEngine
 
         public static void SetGlobalFloat(string name, float value) { globalFloats[name] = value; }
         public static void SetGlobalColor(string name, Color value) { globalColors[name] = value; }
-        public static float GetGlobalFloat(string name) { return globalFloats.TryGetValue(name, out var v) ? v : 0f; }
-        public static Color GetGlobalColor(string name) { return globalColors.TryGetValue(name, out var v) ? v : new Color(0f, 0f, 0f, 0f); }
     }
 
     public static class Gizmos

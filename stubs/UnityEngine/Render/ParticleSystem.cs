@@ -17,7 +17,6 @@ namespace UnityEngine
             internal EmissionModule(ParticleSystem system) { this.system = system; }
             public bool enabled { get { return system.emissionEnabled; } set { system.emissionEnabled = value; } }
             public MinMaxCurve rateOverTime { get { return system.rateOverTime; } set { system.rateOverTime = value; } }
-            public float rateOverTimeMultiplier { get { return system.rateOverTime.constant; } set { system.rateOverTime = value; } }
             public float rateOverDistanceMultiplier { get { return system.rateOverDistanceMultiplier; } set { system.rateOverDistanceMultiplier = value; } }
         }
 

@@ -16,7 +16,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         private Material shared;
-        public Material sharedMaterial { get { return shared; } set { shared = value; } }
         public Material material
         {
             get { if (shared == null) shared = new Material { name = "Default-Material" }; return shared; }

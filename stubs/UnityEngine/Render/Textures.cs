@@ -45,8 +45,6 @@ namespace UnityEngine
             pixels[y * width + x] = color;
         }
 
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-
         public void SetPixels(Color[] colors)
         {
             if (colors == null || colors.Length != pixels.Length) throw new ArgumentException("SetPixels: array size does not match the texture");

@@ -6,7 +6,6 @@ namespace UnityEngine.Rendering
     public class Volume : Behaviour
     {
         public float weight = 1f;
-        public bool isGlobal = true;
         private VolumeProfile _profile;
         public VolumeProfile profile
         {

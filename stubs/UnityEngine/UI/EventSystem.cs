@@ -9,9 +9,7 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        private readonly EventSystem m_EventSystem;
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-        public GameObject selectedObject => m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null;
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public abstract class UIBehaviour : MonoBehaviour { }

@@ -19,8 +19,6 @@ namespace UnityEngine.Events
         protected Delegate[] Snapshot() => Listeners.ToArray();
         private List<Delegate> Listeners => m_Listeners ??= new List<Delegate>();
 
-        public void RemoveAllListeners() => Listeners.Clear();
-
         // Returns the event owned by `self`: an event still shared with the object it was cloned from is copied
         // (with the same listeners, as a scene's wired listeners are copied by Instantiate).
         internal static T Own<T>(ref T ev, object self) where T : UnityEventBase, new()

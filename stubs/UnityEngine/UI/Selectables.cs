@@ -14,14 +14,10 @@ namespace UnityEngine.UI
         [SerializeField] private Mode m_Mode;
         [SerializeField] private Selectable m_SelectOnUp;
         [SerializeField] private Selectable m_SelectOnDown;
-        [SerializeField] private Selectable m_SelectOnLeft;
-        [SerializeField] private Selectable m_SelectOnRight;
 
         public Mode mode { get => m_Mode; set => m_Mode = value; }
         public Selectable selectOnUp { get => m_SelectOnUp; set => m_SelectOnUp = value; }
         public Selectable selectOnDown { get => m_SelectOnDown; set => m_SelectOnDown = value; }
-        public Selectable selectOnLeft { get => m_SelectOnLeft; set => m_SelectOnLeft = value; }
-        public Selectable selectOnRight { get => m_SelectOnRight; set => m_SelectOnRight = value; }
 
         public static Navigation defaultNavigation => new Navigation { m_Mode = Mode.Automatic };
     }
@@ -70,7 +66,6 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged { get => UnityEventBase.Own(ref m_OnValueChanged, this); set => m_OnValueChanged = value; }
 
         public bool isOn { get => m_IsOn; set => Set(value, true); }
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
         private void Set(bool value, bool notify)
         {
@@ -141,11 +136,6 @@ namespace UnityEngine.UI
         }
 
         public void ClearOptions() { options.Clear(); m_Value = 0; RefreshShownValue(); }
-        public void AddOptions(List<string> texts)
-        {
-            foreach (var t in texts) options.Add(new OptionData(t));
-            RefreshShownValue();
-        }
         public void RefreshShownValue() { }
     }
 }
