@@ -381,6 +381,7 @@ public static class IslandScene
         row.button.name = "CampRow";
         Swap(ref page.uiItemCampPrefab, row);
         Make.Text("Label", page.noCampFound.transform, "No camp found yet.");
+        page.noCampFound.SetActive(false);
         Make.Text("Label", page.noCampInMine.transform, "No camp down in the mine.");
         page.exitMineButton.name = "ExitMine";
         Make.Text("Label", page.exitMineButton.transform, "Exit the mine");
