@@ -845,7 +845,10 @@ public static class IslandScene
         guitar.audioSource = guitar.gameObject.AddComponent<AudioSource>();
         var ball = Thing<Ball>("Ball", "Ball");
         ball.rb = ball.gameObject.AddComponent<Rigidbody>();
-        ball.rb.isKinematic = true;
+        ball.rb.drag = 1f;
+        var ballBody = ball.gameObject.AddComponent<SphereCollider>();
+        ballBody.radius = 0.3f;
+        ballBody.center = new Vector3(0, 0.3f, 0);
         ball.kickForce = 300f;
         var sign = Thing<DirectionSign>("DirectionSign", "DirectionSign");
         sign.directionA = "camp_sunshineCove";
@@ -865,7 +868,10 @@ public static class IslandScene
         // The balloon: body, seat and spawn, hidden until the Pilgrim Peak meeting is done.
         var balloon = RideThing<HotAirBalloon>("HotAirBalloon", new Vector3(-25, 0, -25), 2f);
         balloon.rb = balloon.gameObject.AddComponent<Rigidbody>();
-        balloon.rb.useGravity = false;
+        balloon.rb.drag = 4f;
+        var basket = balloon.gameObject.AddComponent<BoxCollider>();
+        basket.size = new Vector3(2, 1, 2);
+        basket.center = new Vector3(0, 0.5f, 0);
         balloon.buoyancyForce = 9.81f;
         balloon.jumpForce = 6f;
         balloon.moveForce = 4f;

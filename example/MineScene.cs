@@ -47,6 +47,8 @@ public static class MineScene
         wagon.follower = wagon.gameObject;
         wagon.playerPosition = Make.Obj("WagonSeat", wagon.transform).transform;
         wagon.playerPosition.localPosition = new Vector3(0, 0.5f, 0);
+        // The wagon's floor, under the seat: the seated player rests on it.
+        IslandScene.RideBox("WagonFloor", wagon.transform, wagon.playerPosition.position + Vector3.down * 0.5f, new Vector3(1.5f, 1, 2), false);
         wagon.friction = 0.02f;
         wagon.gravity = 2f;
         wagon.strength = 0.2f;

@@ -104,6 +104,7 @@ public static class Printer
         Say("inventory: " + string.Join(", ", s.inventory.GroupBy(i => i).Select(g => g.Key + " " + g.Count())));
         Say("quests: " + string.Join(", ", s.quests.Select(q => q.id + (q.completed ? " (completed)" : ""))));
         Say("camps: " + string.Join(", ", s.camps.Select(c => c.id + " " + c.buildings.Count + " buildings")));
-        Say("player: " + s.playerPosition);
+        var player = Game.Instance ? Game.Instance.player : null;
+        Say("player: " + (player ? player.transform.position : s.playerPosition));
     }
 }

@@ -38,7 +38,7 @@ public class FlavourTests : HostTest
         var end = Game.activeWindow;
         Assert.IsType<WindowEndDemo>(end);
         Assert.True(Game.player.freeze && Game.player.controller.freeze);
-        Assert.Equal(Game.refs.demo.endPlayerPosition.position, Game.player.transform.position);
+        Assert.True(Vector3.Distance(Game.refs.demo.endPlayerPosition.position, Game.player.transform.position) < 0.01f);
         Assert.False(File.Exists(Path.Combine(data, "slot1.save")));
         Do("click WishlistDemo");
         Assert.Matches(@"\[url\] https://\S+", Out);

@@ -24,7 +24,7 @@ public class PlayTests : HostTest
         Hold(1, 0, 0.5f);
         Assert.Equal(Modes.walking, C.mode);
         Assert.True(P.transform.position.x > start.x + 1);
-        Assert.Equal(P.transform.position, Game.state.playerPosition);
+        Assert.True(Vector3.Distance(P.transform.position, Game.state.playerPosition) < 0.01f);
         Assert.Equal(4.8f, C.acceleration.magnitude, 3);
         Game.state.skills.Add(Game.SkillID.athletism);
         Host.Run(0.1f);
@@ -37,20 +37,22 @@ public class PlayTests : HostTest
         Host.Run(3);
         Assert.True(Vector3.Distance(Game.cameraFollow.transform.position, P.transform.position) < 0.2f);
 
-        Do("press Jump");
-        Assert.Equal(Vector3.up * 6f, C.rb.lastForce);
-        Assert.Equal(ForceMode.VelocityChange, C.rb.lastForceMode);
+        Do("press Jump", "wait 0.2");
+        float jump = P.transform.position.y;
+        Assert.True(jump > 0.5f);
         Assert.Contains("jump", C.animator.triggerLog);
         Assert.Equal("Jump", P.playerAudioController.audioSource.clip.name);
+        Do("wait 2");
+        Assert.Equal(0f, P.transform.position.y, 3);
         Game.state.disableAthlete = false;
-        Do("press Jump");
-        Assert.Equal(7.2f, C.rb.lastForce.y, 3);
-        int jumps = C.rb.forceCount;
+        Do("press Jump", "wait 0.2");
+        Assert.True(P.transform.position.y > jump + 0.1f);
+        Do("wait 2");
         C.freeze = true;
-        Do("press Jump");
+        Do("press Jump", "wait 0.2");
         C.freeze = false;
-        Do("press Menu", "press Jump", "press Menu");
-        Assert.Equal(jumps, C.rb.forceCount);
+        Do("press Menu", "press Jump", "press Menu", "wait 0.2");
+        Assert.Equal(0f, P.transform.position.y, 3);
 
         Teleport(new Vector3(-13, 0, -6));
         Assert.Equal(Modes.floating, C.mode);

@@ -25,15 +25,13 @@ public class RideTests : HostTest
         Do("walkto HotAirBalloon 5", "press Action", "wait 1");
         Assert.Contains("[notification] Hold Space to fly up, press Q to land", Out);
         Assert.Equal(balloon.transform, Player.parent);
-        Assert.Equal(balloon.buoyancyForce - 8, balloon.rb.stepForce.y, 3);
-        Game.inputs.Perform("Jump");
-        Do("wait 0.1");
-        Assert.Equal(balloon.buoyancyForce + balloon.jumpForce, balloon.rb.stepForce.y, 3);
-        Game.inputs.Release("Jump");
-        Game.inputs.SetValue("Move", new Vector2(1, 0));
-        Do("wait 0.1");
-        Assert.Equal(new Vector3(balloon.moveForce, balloon.buoyancyForce, 0), balloon.rb.stepForce);
-        Game.inputs.SetValue("Move", Vector2.zero);
+        Do("hold Jump 3");
+        var high = balloon.transform.position;
+        Assert.True(high.y > 2 && Player.position.y > high.y);
+        Do("move 1 0 3");
+        Assert.True(balloon.transform.position.x > high.x + 1);
+        Do("wait 10");
+        Assert.True(balloon.transform.position.y < high.y - 1);
         Do("press Menu", "wait 0.1");
         Assert.True(balloon.rb.IsSleeping());
         Do("press Menu", "wait 0.1");
@@ -49,7 +47,7 @@ public class RideTests : HostTest
         Assert.Equal(1, Count("[achievement] HOT_AIR_BALLOON"));
 
         Do("press Menu", "click MainMenu", "wait 3", "click Play", "click Slot1", "wait 3");
-        Assert.Equal(new Vector3(-25, 12, -30), Game.refs.hotAirBalloon.transform.position);
+        Assert.True(Vector3.Distance(new Vector3(-25, 12, -30), Game.refs.hotAirBalloon.transform.position) < 0.5f);
     }
 
     [Fact]

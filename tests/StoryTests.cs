@@ -377,13 +377,19 @@ public class StoryTests : HostTest
         Do("press Action", "wait 3");
         Assert.Contains("Weeeee!!", Out);
         Assert.Contains("[achievement] ROCKETMAN", Out);
+        Do("wait 6");
+        Assert.Equal(0f, Game.player.transform.position.y, 2);
+        Do("walkto Chen", "press Action", "wait 0.1");
+        Assert.Contains("[caption Chen]", Out);
 
         TalkTo("Guitar");
         Assert.True(Get<AudioSource>("Guitar").isPlaying);
         Assert.Contains("[achievement] ROCKSTAR", Out);
+        var ball = GameObject.Find("Ball").transform.position;
         Go("Ball");
-        Do("press Action");
-        Assert.True(Vector3.Dot(Get<Rigidbody>("Ball").lastForce, Get<Rigidbody>("Ball").transform.position - Game.player.transform.position) > 0);
+        float reach = Vector3.Distance(ball, Game.player.transform.position);
+        Do("press Action", "wait 2");
+        Assert.True(Vector3.Distance(GameObject.Find("Ball").transform.position, Game.player.transform.position) > reach + 3);
         TalkTo("DirectionSign");
         Assert.Contains("Sunshine Cove", Out);
         Assert.Contains("Pilgrim's Peak", Out);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Physics, RaycastHit and Collision (Unity engine, not available here): queries against collider shapes, and a per-step pass that sends trigger and collision messages when bounds start, keep or stop overlapping.
+// Stand-in for UnityEngine.Physics, RaycastHit and Collision (Unity engine, not available here): queries against collider shapes, and a per-step pass that moves the dynamic bodies (gravity, forces, resting on solids below) and then sends trigger and collision messages when bounds start, keep or stop overlapping.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -168,6 +168,7 @@ namespace UnityEngine
                 var rb = c.attachedRigidbody;
                 live.Add(new Entry { c = c, b = c.bounds, rb = rb, trigger = c.isTrigger, dynamic = rb != null && !rb.isKinematic });
             }
+            Simulate();
             live.Sort((p, q) => p.b.min.x.CompareTo(q.b.min.x));
 
             nextTouching.Clear();
@@ -224,6 +225,46 @@ namespace UnityEngine
             {
                 Dispatch(pair.a, pair.b, message, pair.trigger);
                 Dispatch(pair.b, pair.a, message, pair.trigger);
+            }
+        }
+
+        // Bodies move before contacts are reported: each dynamic body integrates what was asked of it, and one that
+        // comes down into a solid (non-trigger) collider rests on its top.
+        static void Simulate()
+        {
+            var bodies = new List<Rigidbody>();
+            foreach (var e in live)
+                if (e.dynamic && !bodies.Contains(e.rb)) bodies.Add(e.rb);
+            foreach (var rb in bodies)
+            {
+                Bounds? shape = null;
+                foreach (var e in live)
+                {
+                    if (e.trigger || !ReferenceEquals(e.rb, rb)) continue;
+                    Bounds s = shape ?? e.b;
+                    s.Encapsulate(e.b);
+                    shape = s;
+                }
+                Vector3 step = rb.Integrate(Time.fixedDeltaTime);
+                if (shape == null) continue;
+                Bounds before = shape.Value, after = new Bounds(before.center + step, before.size);
+                float lift = 0f;
+                foreach (var o in live)
+                {
+                    if (o.trigger || ReferenceEquals(o.rb, rb)) continue;
+                    float top = o.b.max.y;
+                    if (before.min.y < top - ContactSkin || after.min.y >= top) continue;
+                    if (after.max.x <= o.b.min.x || after.min.x >= o.b.max.x || after.max.z <= o.b.min.z || after.min.z >= o.b.max.z) continue;
+                    lift = Math.Max(lift, top - after.min.y);
+                }
+                if (lift > 0f) rb.Land(lift);
+            }
+            for (int i = 0; i < live.Count; i++)
+            {
+                Entry e = live[i];
+                if (e.rb == null) continue;
+                e.b = e.c.bounds;
+                live[i] = e;
             }
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Rigidbody (Unity engine, not available here): records what is asked of the body (velocity, forces, flags, sleep); MovePosition/MoveRotation move the transform. No force integration.
+// Stand-in for UnityEngine.Rigidbody (Unity engine, not available here): a body that is neither kinematic nor sleeping turns the forces asked of it, gravity and drag into motion each physics step (Physics.Step); MovePosition/MoveRotation move the transform. No rotation, bounce or friction.
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
@@ -7,20 +7,14 @@ namespace UnityEngine
     {
         Vector3 m_Velocity;
         bool sleeping;
+        // Force over mass and Acceleration asked for since the last step.
+        Vector3 pendingAcceleration;
 
         public Vector3 angularVelocity;
         public bool isKinematic;
         public bool useGravity = true;
         public float mass = 1f;
         public float drag;
-
-        // Last force asked for and how many were asked (Force, Impulse and Acceleration are only recorded).
-        public Vector3 lastForce;
-        public ForceMode lastForceMode;
-        public int forceCount;
-        // Sum of the forces asked for during the current frame's physics step.
-        public Vector3 stepForce;
-        int stepFrame = -1;
 
         public Vector3 velocity
         {
@@ -40,15 +34,15 @@ namespace UnityEngine
             set => transform.rotation = value;
         }
 
+        // Force and Acceleration act over the next step; Impulse and VelocityChange change the velocity at once.
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            lastForce = force;
-            lastForceMode = mode;
-            forceCount++;
-            if (stepFrame != Time.frameCount) { stepFrame = Time.frameCount; stepForce = Vector3.zero; }
-            stepForce += force;
             sleeping = false;
-            if (mode == ForceMode.VelocityChange && !isKinematic) m_Velocity += force;
+            if (isKinematic) return;
+            if (mode == ForceMode.Force) pendingAcceleration += force / mass;
+            else if (mode == ForceMode.Acceleration) pendingAcceleration += force;
+            else if (mode == ForceMode.Impulse) m_Velocity += force / mass;
+            else m_Velocity += force;
         }
 
         public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
@@ -59,5 +53,26 @@ namespace UnityEngine
         public void Sleep() { sleeping = true; m_Velocity = Vector3.zero; angularVelocity = Vector3.zero; }
         public void WakeUp() { sleeping = false; }
         public bool IsSleeping() => sleeping;
+
+        // One physics step of a dynamic body: the asked accelerations and gravity change the velocity, drag damps it,
+        // and the velocity moves the body. Returns how far it moved.
+        internal Vector3 Integrate(float dt)
+        {
+            Vector3 a = pendingAcceleration;
+            pendingAcceleration = Vector3.zero;
+            if (sleeping) return Vector3.zero;
+            if (useGravity) a += Physics.gravity;
+            m_Velocity = (m_Velocity + a * dt) / (1f + drag * dt);
+            Vector3 step = m_Velocity * dt;
+            transform.position += step;
+            return step;
+        }
+
+        // Puts the body back on top of the solid it came down into; it loses its downward speed.
+        internal void Land(float lift)
+        {
+            transform.position += Vector3.up * lift;
+            if (m_Velocity.y < 0f) m_Velocity.y = 0f;
+        }
     }
 }
