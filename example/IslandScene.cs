@@ -760,14 +760,14 @@ public static class IslandScene
         Villager<Jerry>("Jerry"); Villager<Kate>("Kate"); Villager<Lisa>("Lisa"); Villager<Meg>("Meg"); Villager<Miko>("Miko"); Villager<Patra>("Patra");
         Villager<Paula>("Paula"); Villager<Sam>("Sam"); Villager<Tiago>("Tiago"); Villager<Zo>("Zo"); Villager<Doudlie>("Doudlie"); Villager<Felicia>("Felicia");
 
-        // Dima's boat toy: taking it angers him, the resources make a new one, then he goes to play.
+        // Dima's boat toy: taking it angers him, the resources beside him make a new one, then he goes to play.
         var dima = Villager<Dima>("Dima");
         dima.playPosition = Spot("DimaPlaySpot", dima.transform.position + new Vector3(0, 0, 4)).transform;
         var boatNew = Make.Add<BoatToyNew>("BoatToyNew", null, dima.playPosition.position);
         dima.newBoat = boatNew.gameObject;
         Pickup<BoatToy>("BoatToy", "BoatToy", null).owner = dima;
-        At();
-        var resources = Pickup<NewBoatResources>("NewBoatResources", "NewBoatResources", null, ItemType.wood, ItemType.fabric);
+        At(); At(); // the next two grid slots stay empty
+        var resources = Pickup<NewBoatResources>("NewBoatResources", "NewBoatResources", dima.transform.position + new Vector3(3.5f, 0, -3.5f), ItemType.wood, ItemType.fabric);
         resources.dima = dima;
         resources.boatToyNew = boatNew;
         dima.newBoatResources = resources;

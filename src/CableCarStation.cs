@@ -47,8 +47,7 @@ public class CableCarStation : MonoBehaviour
         // cable.
         progress = Mathf.Clamp01(progress);
 
-        // At the ends nothing is resampled and prevProgress stays put; the next frames then report
-        // the last step as speed.
+        // At the ends nothing is resampled; prevProgress still follows, so the speed drops to zero.
         if (progress != 0f && progress != 1f)
         {
             CurveSample p1 = cable1.GetSampleAtDistance(progress * cable1.Length);
@@ -62,9 +61,8 @@ public class CableCarStation : MonoBehaviour
             cabin2.transform.localPosition = p2.location + cable2.transform.localPosition;
             var r2 = new Vector3(0f, 0f, -p2.Rotation.eulerAngles.x);
             cable2Attach.transform.eulerAngles = r2;
-
-            prevProgress = progress;
         }
+        prevProgress = progress;
     }
 
     public void OnTriggerEnter()

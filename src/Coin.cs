@@ -11,11 +11,12 @@ public class Coin : Item
 
 	public override void OnInteractionStart(Interactable interactable)
 	{
-		Collect();
-		gameObject.SetActive(false);
-		// Marked collected whatever Collect returns, so Start keeps the coin hidden next time.
-		state.collected = true;
-		Instantiate(coinCollectFX, transform.position, Quaternion.identity);
+		// Collect marks the coin collected only when the inventory takes it; otherwise it stays.
+		if (Collect())
+		{
+			gameObject.SetActive(false);
+			Instantiate(coinCollectFX, transform.position, Quaternion.identity);
+		}
 		interactable.InteractionEnd();
 	}
 }

@@ -36,13 +36,11 @@ public class Dima : Npc
     }
 
     /// <summary>
-    /// The player position is read once here, so this waits until the resource is more than 6 units
-    /// from where the player stood.
+    /// Waits until the player is more than 6 units from the resource, wherever they walk meanwhile.
     /// </summary>
     public async UniTask ShowResource()
     {
-        var playerPosition = Game.Instance.player.transform.position;
-        await UniTask.WaitUntil(() => Vector3.Distance(newBoatResources.gameObject.transform.position, playerPosition) > 6f, PlayerLoopTiming.Update);
+        await UniTask.WaitUntil(() => Vector3.Distance(newBoatResources.gameObject.transform.position, Game.Instance.player.transform.position) > 6f, PlayerLoopTiming.Update);
         // The block is re-checked after the wait, because dialogue may have moved on in the
         // meantime.
         if (state.dialogueBlock == "angry" || state.dialogueBlock == "angry2")

@@ -7,7 +7,7 @@ public class Ground : MonoBehaviour
     public Bounds cameraBounds;
 
     /// <summary>
-    /// Both branches set the same pixel error, so the quality setting currently has no effect here.
+    /// High-quality terrain uses a pixel error of 2, otherwise the terrain's default of 5.
     /// </summary>
     void Update()
     {
@@ -16,7 +16,7 @@ public class Ground : MonoBehaviour
             terrain.heightmapPixelError = 2;
             return;
         }
-        terrain.heightmapPixelError = 2;
+        terrain.heightmapPixelError = 5;
     }
 
     private void OnDrawGizmosSelected()

@@ -12,9 +12,8 @@ public class NewBoatResources : Item
 
     void Start()
     {
-        // Operator precedence applies the fixedBoatToy check only to "angry2"; with "angry" the
-        // object shows regardless.
-        gameObject.SetActive(dima.state.dialogueBlock == "angry" || dima.state.dialogueBlock == "angry2" && !Game.Instance.state.fixedBoatToy);
+        // Shown while Dima is angry ("angry" or "angry2") and the boat is not fixed yet.
+        gameObject.SetActive((dima.state.dialogueBlock == "angry" || dima.state.dialogueBlock == "angry2") && !Game.Instance.state.fixedBoatToy);
     }
 
     public override async void OnInteractionStart(Interactable interactable)

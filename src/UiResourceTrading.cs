@@ -23,10 +23,8 @@ public class UiResourceTrading: MonoBehaviour{
   public void Add(){
     int val = (int)Math.Ceiling(change);
     bool hasCoins = Game.Instance.CheckCost(val);
-    // Room is tested against one wood, not the traded resource.
-    bool hasRoom = Game.Instance.CheckWeight(new List<Game.ItemType>{ Game.ItemType.wood });
-    if(hasCoins && hasRoom){
-      Game.Instance.AddInventory(resource, 1);
+    // Room is tested for the traded resource: AddInventory adds it only if it fits.
+    if(hasCoins && Game.Instance.AddInventory(resource, 1)){
       Game.Instance.AddInventory(Game.ItemType.coin, -val);
       Game.Instance.SetAchievement("MARKETPLACE");
     }

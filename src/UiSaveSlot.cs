@@ -32,8 +32,8 @@ public class UiSaveSlot: MonoBehaviour{
       DateTime lastSaveDateTime = DateTime.Parse(metaGameState.lastSaveTime);
       string date = lastSaveDateTime.ToString("dd/MM/yyyy HH:mm");
       TimeSpan playTimeSpan = TimeSpan.FromSeconds(metaGameState.playtime);
-      // Hours wrap past a day: 90000 seconds (25h) shows as "01h00".
-      string playTime = playTimeSpan.ToString(@"hh\hmm");
+      // Total hours, so 90000 seconds (25h) shows as "25h00".
+      string playTime = ((int)playTimeSpan.TotalHours).ToString("00") + playTimeSpan.ToString(@"\hmm");
       deleteButton.SetActive(true);
       timeStampTextfield.text = playTime + " - " + date;
       buttonTextfield.text = Game.Instance.Translate("load_slot");

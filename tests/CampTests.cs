@@ -146,6 +146,15 @@ public class CampTests : HostTest
         Assert.Contains(ItemType.wood, Game.state.inventory);
         Do("click SellWood", "click CloseMarketplace", "click EditCancel");
         Assert.Equal(3, Game.state.inventory.Count(i => i == ItemType.coin));
+        // A bag at 294/300: metal (8) does not fit and costs nothing; at 296 mushrooms (2) fit where wood (5) would not.
+        Game.state.inventory.AddRange(Enumerable.Repeat(ItemType.wood, 58).Append(ItemType.coin));
+        Edit("building_marketplace_title", "EditTrade");
+        Do("click BuyMetal");
+        Assert.Contains("[notification] You are carrying too much", Out);
+        Assert.Equal(4, Game.state.inventory.Count(i => i == ItemType.coin));
+        Game.state.inventory.Add(ItemType.mushrooms);
+        Do("click BuyMushrooms", "click CloseMarketplace", "click EditCancel");
+        Assert.Equal(2, Game.state.inventory.Count(i => i == ItemType.mushrooms));
 
         var tent = Object.FindObjectsOfType<Buildable>().Single(b => b.type == Buildable.Type.tent);
         tent.spots[0].occupant = Cove.campers[0];

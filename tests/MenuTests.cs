@@ -25,12 +25,13 @@ public class MenuTests : HostTest
         Assert.True(File.Exists(Path.Combine(data, "slot1.save")));
         Assert.Equal("Game", SceneManager.GetActiveScene().name);
         Game.state.inventory.Add(Game.ItemType.wood);
+        Game.state.playtime = 90000;
         Game.state.Save("slot1");
 
         Boot();
         Do("wait 5", "click Play");
         Assert.Equal("Load", GameObject.Find("Slot1").GetComponent<UiSaveSlot>().buttonTextfield.text);
-        Assert.Matches(@"^\d\dh\d\d - \d\d/\d\d/\d{4} \d\d:\d\d$", GameObject.Find("Slot1").GetComponent<UiSaveSlot>().timeStampTextfield.text);
+        Assert.Matches(@"^25h00 - \d\d/\d\d/\d{4} \d\d:\d\d$", GameObject.Find("Slot1").GetComponent<UiSaveSlot>().timeStampTextfield.text);
         Assert.Equal("New game", GameObject.Find("Slot2").GetComponent<UiSaveSlot>().buttonTextfield.text);
         Do("click Slot1", "wait 3");
         Assert.Equal("Game", SceneManager.GetActiveScene().name);

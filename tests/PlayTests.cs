@@ -148,6 +148,9 @@ public class PlayTests : HostTest
         Do("walkto WoodPile", "press Action");
         Assert.Contains("[notification] You are carrying too much", Out);
         Assert.NotNull(GameObject.Find("WoodPile"));
+        Do("walkto Coin2", "press Action");
+        Assert.NotNull(GameObject.Find("Coin2"));
+        Assert.False(Game.state.items.Find(i => i.name == "Coin2").collected);
         Game.state.skills.Add(Game.SkillID.backpacking);
         Do("move 1 0 1", "walkto WoodPile", "press Action");
         Assert.Contains("[notification] +3 Wood", Out);

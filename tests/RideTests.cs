@@ -106,6 +106,7 @@ public class RideTests : HostTest
         Do("wait 11");
         Assert.Equal(1f, station.progress);
         Assert.Equal(new[] { "Close", "Open" }, station.cabin2Animator.triggerLog);
+        Assert.Equal(0f, pylon.wheelsSound.volume);
         Do("wait 5");
         Assert.Equal(2, station.cabin1Animator.triggerLog.Count);
         Do("wait 3");
@@ -177,7 +178,7 @@ public class RideTests : HostTest
     }
 
     [Fact]
-    public void CableCarStation_SpeedIsTheProgressStep_AndAtTheEndsRepeatsTheLastStep()
+    public void CableCarStation_SpeedIsTheProgressStep_AndZeroAtRestAtTheEnds()
     {
         Island();
         var station = Object.FindObjectOfType<CableCarStation>();
@@ -192,6 +193,6 @@ public class RideTests : HostTest
         Assert.Equal(-140f, station.speed, 2);
         Assert.Equal(1f, station.progress);
         Step();
-        Assert.Equal(-80f, station.speed, 2);
+        Assert.Equal(0f, station.speed, 2);
     }
 }

@@ -64,6 +64,7 @@ public class SettingsTests : HostTest
         Do("toggle Windowed on", "slide RenderScale 0.75", "choose ImageQuality 1", "toggle HighQualityTerrain off", "toggle DepthOfField off", "toggle FPSMeter on", "wait 0.1");
         Assert.False(Screen.fullScreen);
         Assert.Equal(1, QualitySettings.GetQualityLevel());
+        Assert.Equal(5f, GameObject.Find("Ground").GetComponent<Terrain>().heightmapPixelError);
         GameObject.Find("CameraRig").GetComponent<Volume>().profile.TryGet(out DepthOfField dof);
         Assert.False(dof.active);
         Do("click CloseGraphics", "click CloseSettings");

@@ -131,7 +131,11 @@ public class StoryTests : HostTest
         TalkTo("BoatToy");
         TalkTo("Dima");
         Assert.Equal("angry", Get<Npc>("Dima").state.dialogueBlock);
+        // Angered within 6 units of the resources' spot: they show once the player walks away.
         Do("wait 0.2");
+        Assert.Null(GameObject.Find("NewBoatResources"));
+        Do("move -1 0 1");
+        Assert.True(GameObject.Find("NewBoatResources"));
         TalkTo("NewBoatResources");
         Assert.True(State.fixedBoatToy);
         Assert.True(GameObject.Find("BoatToyNew"));
@@ -358,9 +362,10 @@ public class StoryTests : HostTest
     [InlineData("default", false)]
     [InlineData("angry", true)]
     [InlineData("angry2", true)]
-    public void NewBoatResources_ShowOnlyWhileDimaIsAngry(string block, bool shown)
+    [InlineData("angry", false, true)]
+    public void NewBoatResources_ShowOnlyWhileDimaIsAngry_AndTheBoatIsNotFixed(string block, bool shown, bool fixedBoat = false)
     {
-        Island(s => s.npcs.Add(new GameState.NpcState { name = "Dima", spawned = true, dialogueBlock = block, position = new Vector3(100, 0, 100), rotation = Quaternion.identity }));
+        Island(s => { s.fixedBoatToy = fixedBoat; s.npcs.Add(new GameState.NpcState { name = "Dima", spawned = true, dialogueBlock = block, position = new Vector3(100, 0, 100), rotation = Quaternion.identity }); });
         Assert.Equal(shown, GameObject.Find("NewBoatResources") != null);
     }
 
