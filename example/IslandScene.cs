@@ -184,7 +184,7 @@ public static class IslandScene
         LifeVillager(Make.Villager<Annie>("Annie", new Vector3(-4, 0, 0)));
         LifeVillager(Make.Villager<Dan>("Dan", new Vector3(3, 0, 4)));
 
-        // Collectibles: a coin trail, wood, food, a barrel, crates, a flower and a firefly.
+        // Collectibles: a coin trail, wood, food, a barrel, crates, a flower and a swarm of fireflies (Willie's eight, one a lantern).
         for (int i = 1; i <= 3; i++)
         {
             var coin = LifeItem<Coin>("Coin" + i, new Vector3(5 + i, 0, -3), "Coin", Game.ItemType.coin);
@@ -206,10 +206,13 @@ public static class IslandScene
         var flower = LifeItem<BlowFlower>("BlowFlower", new Vector3(9, 0, -13), "BlowFlower");
         flower.head = Make.Obj("Head", flower.transform);
         flower.flowerParticles = Engine.Prefab("FlowerParticles");
-        var firefly = LifeItem<Firefly>("Firefly", new Vector3(-3, 0.8f, -13), "Firefly", Game.ItemType.firefly);
-        firefly.speed = 10;
-        firefly.audioSource = Make.Add<AudioSource>("Buzz", firefly.transform);
-        firefly.pointLight = Make.Add<Light>("PointLight", firefly.transform);
+        for (int i = 1; i <= 13; i++)
+        {
+            var firefly = LifeItem<Firefly>("Firefly" + i, new Vector3(-3 - 2 * ((i - 1) % 4), 0.8f, -13 - 2 * ((i - 1) / 4)), "Firefly", Game.ItemType.firefly);
+            firefly.speed = 10;
+            firefly.audioSource = Make.Add<AudioSource>("Buzz", firefly.transform);
+            firefly.pointLight = Make.Add<Light>("PointLight", firefly.transform);
+        }
 
         // A pond to swim in, west of the start.
         var pond = Make.Add<BoxCollider>("Pond", null, new Vector3(-13, -0.4f, -6));
@@ -582,13 +585,18 @@ public static class IslandScene
         market.firstSelected = Make.Button("CloseMarketplace", market.transform, () => market.Close());
     }
 
-    // A building prefab: its script (the type's subclass where there is one), trigger, dialogue, spots.
+    // A building prefab: its script (the type's subclass where there is one), solid body, trigger, dialogue, spots.
+    // The trigger lies in a child on Ignore Raycast (editing moves only the root's layer); the kinematic body hands its messages to the root.
     static Buildable Building(string row)
     {
         var f = row.Split(' ');
         var type = Enum.Parse<Buildable.Type>(f[0]);
         var go = Engine.Prefab("building_" + f[0] + "_title");
-        Trigger(go, "Building");
+        var body = go.AddComponent<BoxCollider>();
+        body.size = new Vector3(1, 2, 1);
+        body.center = Vector3.up;
+        go.AddComponent<Rigidbody>().isKinematic = true;
+        Trigger(go, "Building", Make.Obj("InteractionTrigger", go.transform));
         if (type == Buildable.Type.crystals) go.AddComponent<AudioSource>();
         Buildable b = type switch
         {
@@ -609,7 +617,7 @@ public static class IslandScene
         b.maxPerCamp = int.Parse(f[4]);
         b.requiredSkills = Parse<Game.SkillID>(f[5]);
         b.requiredBuildings = Parse<Buildable.Type>(f[6]);
-        b.collidersToDisable = new Collider[0];
+        b.collidersToDisable = new Collider[] { body };
         int spots = int.Parse(f[7]);
         for (int i = 0; i < spots; i++)
         {
@@ -629,10 +637,11 @@ public static class IslandScene
         return b;
     }
 
-    // A 2 m trigger box to be reached in, and the object's dialogue.
-    static void Trigger(GameObject go, string dialogue)
+    // A 2 m trigger box to be reached in (on the object, or on Ignore Raycast in its given child), and the object's dialogue.
+    static void Trigger(GameObject go, string dialogue, GameObject child = null)
     {
-        var box = go.AddComponent<BoxCollider>();
+        if (child) child.layer = 2;
+        var box = (child ?? go).AddComponent<BoxCollider>();
         box.isTrigger = true;
         box.size = new Vector3(2, 2, 2);
         box.center = Vector3.up;
@@ -779,11 +788,14 @@ public static class IslandScene
         for (int i = 1; i <= 5; i++) Pickup<RareFlower>("RareFlower" + i, "RareFlower", null, ItemType.rareFlower);
         Thing<Well>("Well", "Well").gains = new List<ItemType> { ItemType.coin, ItemType.coin, ItemType.coin, ItemType.coin, ItemType.coin };
 
-        // The mountain heart: the cave's approach, the crystal riddle behind its field, the heart and the monolith.
+        // The mountain heart: the cave's approach, the crystal riddle, the heart walled in by its field till the riddle lifts it, the monolith.
         Thing<FindHeartStartQuest>("FindHeartStartQuest", "FindHeartStartQuest");
         var riddle = Make.Add<MountainHeartRiddle>("MountainHeartRiddle", null, At());
         riddle.magneticfield = Make.Obj("MagneticField", riddle.transform, riddle.transform.position);
         riddle.magneticfield.AddComponent<ParticleSystem>();
+        var field = riddle.magneticfield.AddComponent<BoxCollider>();
+        field.size = new Vector3(6, 4, 6);
+        field.center = new Vector3(0, 2, 0);
         riddle.mountainHeartRiddleClue = Make.Obj("RiddleClue", riddle.transform, riddle.transform.position);
         riddle.solvedAudio = riddle.gameObject.AddComponent<AudioSource>();
         riddle.talia = talia;
@@ -807,11 +819,13 @@ public static class IslandScene
         monolith.TaliaEndPosition = Spot("TaliaMonolithSpot", monolith.transform.position + new Vector3(0, 0, 3)).transform;
         Make.Fill(monolith);
 
-        // The book of the Black Tower and the gem's pedestal.
+        // The book of the Black Tower, the shovel and the lantern its trials ask for, and the gem's pedestal.
         var book = Thing<BookGemOfBlackTower>("BookGemOfBlackTower", "BookGemOfBlackTower");
         book.gameObject.AddComponent<MeshRenderer>();
         book.block = "bookClosed";
         book.closedBook = Make.Obj("ClosedBook", book.transform);
+        Pickup<Item>("Shovel", "Shovel", book.transform.position + new Vector3(3.5f, 0, 0), ItemType.shovel);
+        Pickup<Item>("CampingLantern", "CampingLantern", book.transform.position + new Vector3(-3.5f, 0, 0), ItemType.campingLantern);
         var gem = Pickup<GemOfBlackTowerItem>("GemOfBlackTowerItem", "GemOfBlackTowerItem", null);
         gem.gemOfBlackTower = book;
         gem.dialogueBlock = "pedestal";

@@ -124,6 +124,10 @@ public static class Make
         game.hud.campInfos = Fill(Add<UiCampInfos>("CampInfos", game.hud.transform));
         game.hud.campInfos.happiness = Fill(Add<UiSmiley>("Happiness", game.hud.campInfos.transform));
         game.hud.campInfos.gameObject.SetActive(false);
+        // The resource texts lie in their container (shown in a camp), the level texts in the level panel.
+        foreach (var t in new[] { game.hud.coinsText, game.hud.woodText, game.hud.metalText, game.hud.fabricText, game.hud.mushroomsText }) t.transform.SetParent(game.hud.resourcesContainer.transform, false);
+        foreach (var n in new[] { "levelText", "experienceText" }) game.hud.transform.Find(n).SetParent(game.hud.levelPanel.transform, false);
+        game.hud.resourcesContainer.SetActive(false);
         game.captionsContainer = new GameObject("Captions", typeof(RectTransform));
         game.messagesContainer = Obj("Messages", canvas);
         game.notificationsContainer = Obj("Notifications", canvas);

@@ -85,6 +85,12 @@ public static class Printer
             Say("window: " + w.name);
             foreach (var t in w.GetComponentsInChildren<Text>())
                 if (!string.IsNullOrEmpty(t.text)) Say("  " + (t.name == "Label" ? t.transform.parent.name : t.name) + ": " + Plain(t.text));
+            // Sliders, toggles and dropdowns with their values (a dropdown: its chosen option's text).
+            foreach (var s in w.GetComponentsInChildren<Selectable>())
+            {
+                string v = s is Slider sl ? sl.value.ToString(System.Globalization.CultureInfo.InvariantCulture) : s is Toggle tg ? (tg.isOn ? "on" : "off") : s is Dropdown d && d.options.Count > 0 ? d.options[d.value].text : null;
+                if (v != null) Say("  " + s.name + ": " + v);
+            }
         }
         var hud = game.hud;
         if (hud && hud.gameObject.activeInHierarchy && game.player)

@@ -16,6 +16,7 @@ public class Food : Item {
     /// </summary>
     public override void OnInteractionStart(Interactable interactable) {
         state.collected = true;
+        state.collectTimestamp = Game.Instance.state.dayProgression;
         Game.Instance.player.playerAudioController.Play("Chewing");
 
         gameObject.SetActive(false);

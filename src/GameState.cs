@@ -188,7 +188,7 @@ public class GameState : ScriptableObject
     /// </summary>
     public void Load(string _slotName)
     {
-        Debug.Log($"Loading slot '{slotName}'...");
+        Debug.Log($"Loading slot '{_slotName}'...");
         if (SaveSlotExists(_slotName))
         {
             // The slot name is set after the overwrite because the file's own slotName would
@@ -199,7 +199,7 @@ public class GameState : ScriptableObject
         }
         else
         {
-            Debug.Log($"Could not load '{slotName}'");
+            Debug.Log($"Could not load '{_slotName}'");
         }
     }
 

@@ -41,10 +41,13 @@ public class CampTests : HostTest
         Assert.Contains("[caption Player] My first camp!", Out);
         Assert.True(Game.hud.campInfos.gameObject.activeSelf && Game.hud.resourcesContainer.activeSelf);
         Assert.Equal("Sunshine Cove", Game.hud.campInfos.campName.text);
+        Do("show");
+        Assert.Contains("hud: coinsText 0", Out);
 
         foreach (var c in Game.camps.Where(c => c.id != Camp.Id.westernCreek)) c.state.discovered = true;
-        Do("move 0 -1 4");
+        Do("move 0 -1 4", "show");
         Assert.False(Game.hud.campInfos.gameObject.activeSelf || Game.hud.resourcesContainer.activeSelf);
+        Assert.DoesNotContain("coinsText", Out.Substring(Out.LastIndexOf("hud:")));
         Do("walkto Camp_westernCreek 40", "wait 2");
         Assert.Contains("[message] New camp found: Western Creek / Your map has been updated", Out);
         Assert.True(Game.quest.isCompleted(Quest.Id.findCamps));
@@ -76,8 +79,20 @@ public class CampTests : HostTest
         Do("move 1 0 1");
         Assert.True(Vector3.Distance(offset, Game.player.transform.position - tent.transform.position) < 0.1f);
         Assert.DoesNotContain(Cove.state.buildings, b => b.type == Buildable.Type.tent);
-        Do("press Action", "move 0 1 0.5", "press Action", "wait 0.5");
+        Do("press Action", "move 1 0 0.5", "press Action", "wait 0.5");
         Assert.Contains(Cove.state.buildings, b => b.type == Buildable.Type.tent && b.active);
+        // Turned with the player beside it, the tent's trigger is no wall to walking away; its body stops them at its prompt.
+        Vector3 at = Game.player.transform.position;
+        foreach (var m in new[] { "move 1 0 0.5", "move -1 0 0.5", "move 0 -1 0.5" })
+        {
+            Game.player.transform.position = at;
+            Do(m);
+            Assert.True(Vector3.Distance(at, Game.player.transform.position) > 0.5f, m);
+        }
+        Game.player.transform.position = tent.transform.position - new Vector3(0, 0, 3);
+        Do("move 0 1 2");
+        Assert.True(tent.transform.position.z - Game.player.transform.position.z > 1f);
+        Assert.Contains(tent.GetComponent<Interactable>(), Game.player.interactableCandidates);
         Assert.Equal(new[] { ItemType.wood }, Game.state.inventory);
         Assert.Equal(20, Game.state.experience);
     }

@@ -156,13 +156,18 @@ public class PlayTests : HostTest
         Do("wait 1.5");
         Assert.NotNull(GameObject.Find("WoodPile"));
 
-        Do("walkto Firefly 3", "press Action");
+        Do("walkto Firefly1 3", "press Action");
         Assert.DoesNotContain(Game.ItemType.firefly, Game.state.inventory);
-        Assert.False(Named<Interactable>("Firefly").interactable);
+        Assert.False(Named<Interactable>("Firefly1").interactable);
         Game.state.dayProgression = 1.95f;
-        Do("move 1 0 1", "walkto Firefly", "press Action");
+        Do("move 1 0 1", "walkto Firefly1", "press Action");
         Assert.Contains(Game.ItemType.firefly, Game.state.inventory);
-        Assert.Null(GameObject.Find("Firefly"));
+        Assert.Null(GameObject.Find("Firefly1"));
+        Do("walkto Apple", "press Action", "wait 10");
+        Assert.Null(GameObject.Find("Apple"));
+        Game.state.dayProgression += 0.3f;
+        Do("wait 1.5");
+        Assert.NotNull(GameObject.Find("Apple"));
     }
 
     [Fact]
@@ -177,7 +182,7 @@ public class PlayTests : HostTest
         Assert.Contains("[message] Level 1! +1 skill points", Out);
         Assert.Contains("experienceText 0 / 150XP", Out);
         Assert.Contains("levelText 1", Out);
-        Assert.Contains("coinsText 1", Out);
+        Assert.DoesNotContain("coinsText", Out);
         Assert.Null(GameObject.Find("maxLevelReachedLaurels"));
 
         Game.state.level = 9;
@@ -271,14 +276,17 @@ public class PlayTests : HostTest
         Assert.Equal(10, Game.state.skillPoints);
         Keys("left left left clear");
         Assert.True(Game.hud.hidden);
+        Do("show");
+        Assert.DoesNotContain("levelText", Out);
         Keys("right left right left jump");
         Assert.Contains(Game.ItemType.gemBlackTower, Game.state.inventory);
         Game.state.camps.Add(new GameState.CampState());
         Keys("right right left left action");
         Assert.True(Game.state.camps[0].discovered);
-        Game.state.vehicules.Add(new GameState.VehiculeState { name = "HotAirBalloon" });
         Keys("up down up down jump");
-        Assert.True(Vector3.Distance(P.transform.position + P.transform.forward, Game.state.vehicules[0].position) < 0.01f);
+        Vector3 spot = P.transform.position + P.transform.forward;
+        Do("click MainMenu", "wait 3", "click Play", "click Slot1", "wait 3");
+        Assert.True(Vector3.Distance(spot, Game.refs.hotAirBalloon.transform.position) < 0.01f);
     }
 
     [Fact]

@@ -35,7 +35,8 @@ public class SettingsTests : HostTest
     public void Audio_SlidersSetTheMixerAtOnce_AndAreKeptAfterARestart()
     {
         Boot();
-        Do("wait 5", "click Settings", "click Audio", "slide MusicVolume 0.5", "slide SoundVolume 0.1");
+        Do("wait 5", "click Settings", "click Audio", "slide MusicVolume 0.5", "slide SoundVolume 0.1", "show");
+        Assert.Contains("  MusicVolume: 0.5\n  SoundVolume: 0.1", Out);
         Assert.Equal(-6.02f, Mixer("MusicVolume"), 2);
         Assert.Equal(-20f, Mixer("SoundVolume"), 2);
         Do("click CloseAudio", "click CloseSettings");
@@ -61,7 +62,8 @@ public class SettingsTests : HostTest
         Assert.Equal("WindowGraphics", Game.activeWindow.name);
 
         Assert.Equal(QualitySettings.names, Find<Dropdown>("ImageQuality").options.Select(o => o.text));
-        Do("toggle Windowed on", "slide RenderScale 0.75", "choose ImageQuality 1", "toggle HighQualityTerrain off", "toggle DepthOfField off", "toggle FPSMeter on", "wait 0.1");
+        Do("toggle Windowed on", "slide RenderScale 0.75", "choose ImageQuality 1", "toggle HighQualityTerrain off", "toggle DepthOfField off", "toggle FPSMeter on", "wait 0.1", "show");
+        Assert.Contains($"  ResolutionDropdown: 2560x1440 (60Hz)\n  ImageQuality: {QualitySettings.names[1]}\n  RenderScale: 0.75\n  Windowed: on\n  HighQualityTerrain: off", Out);
         Assert.False(Screen.fullScreen);
         Assert.Equal(1, QualitySettings.GetQualityLevel());
         GameObject.Find("CameraRig").GetComponent<Volume>().profile.TryGet(out DepthOfField dof);

@@ -9,7 +9,6 @@ public class StoryTests : HostTest
     static GameState State { get { return Game.state; } }
     static T Get<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
     static int Count(ItemType t) { return State.inventory.Count(i => i == t); }
-    static void Give(ItemType t, int n = 1) { for (int i = 0; i < n; i++) Host.state.inventory.Add(t); }
 
     // Steps the player next to the named object, as a walk there would end.
     void Go(string name)
@@ -239,7 +238,7 @@ public class StoryTests : HostTest
     [Fact]
     public void J30_ObjectQuests_LetterNoteFlowersWellHeartAndLanterns()
     {
-        Island(s => s.inventory.AddRange(Enumerable.Repeat(ItemType.firefly, 5)));
+        Island();
         TalkTo("LostLetter");
         Assert.True(Game.quest.isStarted(Quest.Id.bringLetterBack));
         TalkTo("PostBox");
@@ -257,15 +256,18 @@ public class StoryTests : HostTest
         TalkTo("Well");
         Assert.Equal(5, Count(ItemType.coin));
 
-        // The mountain heart: the approach begins the quest, the crystals' tune lifts the field, the monolith mends it.
+        // The mountain heart: the approach begins the quest, the field walls the heart off till the crystals' tune lifts it, the monolith mends it.
         Go("FindHeartStartQuest");
         Talk();
         Assert.True(Game.quest.isStarted(Quest.Id.findMountainHeart));
+        Do("walkto MountainHeart 40");
+        Assert.DoesNotContain(Get<Interactable>("MountainHeart"), Game.player.interactableCandidates);
         foreach (var c in new[] { 2, 1, 2, 3, 4 }) TalkTo("Crystal" + c);
         Do("wait 2");
         Assert.False(GameObject.Find("MagneticField"));
         Assert.Equal("solvedRiddle", Get<Npc>("Talia").state.dialogueBlock);
-        TalkTo("MountainHeart");
+        Do("walkto MountainHeart 20");
+        Talk();
         Assert.True(Game.quest.isCompleted(Quest.Id.findMountainHeart));
         Assert.Equal(GameObject.Find("TaliaHeartSpot").transform.position, GameObject.Find("Talia").transform.position);
         TalkTo("MountainHeartMonolith");
@@ -275,6 +277,12 @@ public class StoryTests : HostTest
         Assert.Equal("last", Get<Npc>("Talia").state.dialogueBlock);
         Assert.Contains("New building available: Crystals", Out);
 
+        // At night the swarm gives Willie his eight fireflies and each lantern one more.
+        State.dayProgression = 0.9f;
+        TalkTo("Willie");
+        for (int i = 0; i < 13; i++) TalkTo(Object.FindObjectsOfType<Firefly>()[0].name);
+        TalkTo("Willie");
+        Assert.True(Game.quest.isCompleted(Quest.Id.findFireflies));
         for (int i = 1; i <= 5; i++) TalkTo("Lantern" + i);
         Assert.True(GameObject.Find("LanternFirefly5"));
         Assert.Equal(0, Count(ItemType.firefly));
@@ -307,19 +315,20 @@ public class StoryTests : HostTest
     [Fact]
     public void J30_BookOfTheBlackTower_OpensTakesShovelAndLight_RetriesForACoin_AndGivesTheGem()
     {
-        Island(s => { s.inventory.Add(ItemType.shovel); s.inventory.Add(ItemType.coin); });
+        Island(s => s.inventory.Add(ItemType.coin));
         var book = Get<BookGemOfBlackTower>("BookGemOfBlackTower");
         Assert.True(book.closedBook.activeSelf);
         TalkTo("BookGemOfBlackTower");
         Assert.False(book.closedBook.activeSelf);
         Talk();
         Assert.Equal("getShovel", book.state.block);
+        TalkTo("Shovel");
         TalkTo("BookGemOfBlackTower", 1);   // the shovel handed in, a wrong answer, a coin paid, the right answer
         Assert.Equal(0, Count(ItemType.shovel));
         Assert.False(book.lost);
         Assert.Equal("getLight", book.state.block);
         Assert.Equal(0, Count(ItemType.coin));
-        Give(ItemType.campingLantern);
+        TalkTo("CampingLantern");
         TalkTo("BookGemOfBlackTower");
         Assert.Equal("won", book.state.block);
         Assert.Equal(1, Count(ItemType.gemBlackTower));
