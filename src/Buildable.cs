@@ -331,6 +331,7 @@ public class Buildable : MonoBehaviour
         // player.
         var positionOffset = player.transform.position - transform.position;
         initialPosition = transform.position;
+        initialRotation = transform.rotation;
 
         SetTransformMode(true);
         while (moving)

@@ -9,7 +9,9 @@ public class BuildingScreenshot : MonoBehaviour
     [ContextMenu("Capture")]
     void Capture()
     {
-        // Each capture makes a new 512x512 target with a 32-bit depth buffer.
+        // Each capture makes a new 512x512 target with a 32-bit depth buffer, releasing the last one.
+        if (renderTexture != null)
+            renderTexture.Release();
         renderTexture = new RenderTexture(512, 512, 32, RenderTextureFormat.ARGB32, RenderTextureReadWrite.sRGB);
         cam.targetTexture = renderTexture;
 

@@ -70,9 +70,9 @@ public class CSVReader
                         break;
 
                     // End of row
-                    if (pos == end)
+                    if (pos == end && c == ',')
                     {
-                        // At the end of the file, add a trailing empty field.
+                        // A comma at the end of the file leaves a trailing empty field.
                         current_row.Add("");
                     }
 

@@ -84,6 +84,10 @@ public class Firefly : Item
 				Vector3 directionToStart = startPosition - base.transform.position;
 				targetPosition = GetRandomPosition() + Vector3.Normalize(directionToStart);
 			}
+			else
+			{
+				targetPosition = GetRandomPosition();
+			}
 		}
 		else
 		{

@@ -53,6 +53,8 @@ public class Hugo : Npc
             newBlock = await interactable.DialogueStart("fixed");
             state.dialogueBlock = newBlock;
         }
+
+        interactable.InteractionEnd();
     }
 
     public void SetOilCan()

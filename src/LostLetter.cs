@@ -10,10 +10,9 @@ public class LostLetter : Item
     {
         var interaction = await interactable.DialogueStart("default");
 
-        if (interaction == "startQuest")
+        if (interaction == "startQuest" && Collect())
         {
-            // Collected and hidden only when accepted; declining leaves it in place.
-            Collect();
+            // Collected and hidden only when accepted and carried; otherwise it stays in place.
             gameObject.SetActive(false);
             Game.Instance.quest.Begin(Quest.Id.bringLetterBack);
         }

@@ -37,6 +37,7 @@ public class MineWagon : MonoBehaviour
     public async UniTask OnInteractionStart(Interactable interactable)
     {
         running = true;
+        progress = 0;
 
         Player player = Game.Instance.player;
 

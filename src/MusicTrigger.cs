@@ -74,8 +74,8 @@ public class MusicTrigger : MonoBehaviour
 
         while (elapsed < duration)
         {
-            discoveredVolume = Mathf.Lerp(0f, 1f, elapsed / duration);
             elapsed += Time.deltaTime;
+            discoveredVolume = Mathf.Lerp(0f, 1f, elapsed / duration);
             yield return null;
         }
 

@@ -378,9 +378,8 @@ public class Npc : MonoBehaviour
 			{
 				place.Stay(this);
 				SetMode(Modes.sitting);
-				// This wait is not tied to the token, so a pause cannot cut short the rest; it
-				// waits until energy passes 2.
-				await UniTask.WaitUntil(() => state.energy > 2, PlayerLoopTiming.Update);
+				// Waits until energy passes 2; a pause cancels it with the rest of the routine.
+				await UniTask.WaitUntil(() => state.energy > 2, PlayerLoopTiming.Update, cts.Token);
 				place.Leave(this);
 				SetMode(Modes.idling);
 				await Talk("leaving");
@@ -389,7 +388,7 @@ public class Npc : MonoBehaviour
 			{
 				await Talk("noPlaceToRest");
 				SetMode(Modes.sitting);
-				await UniTask.WaitUntil(() => state.energy > 2, PlayerLoopTiming.Update);
+				await UniTask.WaitUntil(() => state.energy > 2, PlayerLoopTiming.Update, cts.Token);
 				SetMode(Modes.idling);
 			}
 		}
@@ -440,8 +439,8 @@ public class Npc : MonoBehaviour
 			await Delay(UnityEngine.Random.Range(5000, 10000));
         }
 
-        // The routine loops by calling itself again after each awaited pass.
-        await Routine();
+        // The routine loops by starting itself again after each pass, without awaiting it.
+        Routine().Forget();
 	}
 	public static int maxHappiness = 20;
 
@@ -504,7 +503,7 @@ public class Npc : MonoBehaviour
 
 		// Buildings may be removed during the walk, so the live scene objects are searched again.
 		bool buildingStillExists = FindObjectsOfType<Buildable>().ToList().Contains(building);
-		bool destinationWasTheSame = destination == spot.spawn.position;
+		bool destinationWasTheSame = buildingStillExists && destination == spot.spawn.position;
 
 
 		spot = building.spots.Find(s => s.occupant == null);

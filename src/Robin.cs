@@ -41,6 +41,8 @@ public class Robin : Npc
             gameState.inventory.Remove(Game.ItemType.crown);
             state.dialogueBlock = "questCompleted";
         }
+
+        interactable.InteractionEnd();
     }
 
     void Update()

@@ -28,5 +28,9 @@ public class Talia : Npc
             // Applied after arrival so she faces the idle spot's direction.
             transform.rotation = idlePosition.rotation;
         }
+        else
+        {
+            interactable.InteractionEnd();
+        }
     }
 }

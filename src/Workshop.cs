@@ -16,9 +16,9 @@ public class Workshop : MonoBehaviour {
         Buildable building;
         try {
             building = await Game.Instance.windowCamp.Browse(camp);
-        } catch (System.Exception e) {
+        } catch (System.Exception) {
             // A cancelled Browse ends here, before anything is instantiated.
-            throw e;
+            return;
         }
         
         var player = Game.Instance.player;

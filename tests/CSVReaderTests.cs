@@ -20,8 +20,10 @@ public class CSVReaderTests
     }
 
     [Fact]
-    public void TrailingComma_EndsWithAnEmptyField()
+    public void TrailingComma_EndsWithAnEmptyField_ALineBreakOrQuoteAtTheEndAddsNone()
     {
         Assert.Equal(new[] { new[] { "a", "" }, new[] { "b", "c", "" } }, Rows("a,\nb,c,"));
+        Assert.Equal(new[] { new[] { "a", "b" } }, Rows("a,b\n"));
+        Assert.Equal(new[] { new[] { "a", "b" } }, Rows("a,\"b\""));
     }
 }

@@ -175,6 +175,33 @@ public class CampTests : HostTest
         tent.spots[0].occupant = Cove.campers[0];
         Edit("building_tent_title", "EditPlace");
         Assert.Contains("[notification] Someone is using this building", Out);
+        // A move dismissed puts the tent back as it stood.
+        tent.spots[0].occupant = null;
+        Edit("building_tent_title", "EditPlace");
+        Do("move 1 0 0.5", "press Clear", "wait 0.5");
+        Assert.Equal(cove + new Vector3(-4, 0, 6), tent.transform.position);
+        Assert.True(tent.transform.rotation == Quaternion.identity);
+    }
+
+    [Fact]
+    public void CampLife_ACamperRestingOnTheGroundPausedByThePlayer_KeepsOneRoutine()
+    {
+        Island(s =>
+        {
+            Day(s, 0.4f, new Vector3(10, 0, -20));
+            s.camps.Add(new GameState.CampState { id = Camp.Id.sunshineCove, discovered = true });
+            s.npcs.Add(new GameState.NpcState { name = "Camper2", spawned = true, energy = 0, satiety = 3, happiness = 5, position = cove, rotation = Quaternion.identity, dialogueBlock = "default" });
+        });
+        var camper = Cove.campers[1];
+        for (int i = 0; i < 10 && camper.state.mode != Npc.Modes.sitting; i++) Do("wait 1");
+        Game.player.transform.position = camper.transform.position + new Vector3(0, 0, -1.5f);
+        Do("wait 1");
+        Game.player.transform.position = new Vector3(10, 0, -20);
+        Do("wait 1");
+        // One routine goes to sleep once a night: one sleepless complaint, one point of happiness.
+        Game.state.dayProgression = 0.95f;
+        Do("wait 90");
+        Assert.Equal(4f, camper.state.happiness);
     }
 
     [Fact]

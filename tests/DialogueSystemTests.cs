@@ -87,6 +87,19 @@ public class DialogueSystemTests
     }
 
     [Fact]
+    public void Menu_ASentenceBesideItLeavesTheChoices_ALastAliasBodyLeavesTheLinesAfterTheMenu()
+    {
+        var d = Open("#Wave\n{\n  Ann: waves\n}\n#Ask\n{\n  Bob: Tea?\n    - Yes\n    - No\n      @Wave\n  Bob: Bye\n}", "Ask");
+        Assert.Equal("Bob: [Yes|No]", Say(d));
+        Assert.Equal("Bob: Bye", Say(d, 1));
+        d.Rewind();
+        Say(d);
+        Assert.Equal("Ann: waves", Say(d, 2));
+        Assert.Equal("Bob: Bye", Say(d));
+        Assert.Null(Say(d));
+    }
+
+    [Fact]
     public void Position_KeptOnSameBlock_RestartedByRewind_AndCachedScriptStartsFresh()
     {
         var d = Open(Menu, "Tea");

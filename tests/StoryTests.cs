@@ -110,6 +110,7 @@ public class StoryTests : HostTest
         // Hugo: the quest makes the oil can interactable, bringing it fixes the wagon.
         Assert.False(Get<Interactable>("OilCan").interactable);
         TalkTo("Hugo");
+        Assert.False(Game.player.interactor);
         Assert.True(Get<Interactable>("OilCan").interactable);
         TalkTo("OilCan");
         TalkTo("Hugo");
@@ -121,6 +122,8 @@ public class StoryTests : HostTest
         TalkTo("Talia");
         Do("wait 3");
         Assert.True(Vector3.Distance(GameObject.Find("TaliaIdleSpot").transform.position, GameObject.Find("Talia").transform.position) < 0.5f);
+        TalkTo("Talia");
+        Assert.False(Game.player.interactor);
         TalkTo("Stuart");
         Assert.True(Game.quest.isStarted(Quest.Id.findYellowBaron));
         TalkTo("MrBarrel");
@@ -198,6 +201,7 @@ public class StoryTests : HostTest
     {
         Island();
         TalkTo("Robin");
+        Assert.False(Game.player.interactor);
         Assert.True(Game.quest.isStarted(Quest.Id.bringCrown));
         Assert.False(GameObject.Find("RobinCrown"));
         TalkTo("Crown");

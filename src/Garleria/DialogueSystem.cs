@@ -419,6 +419,10 @@ namespace Garleria
                 consumedAst = tempNode.Append(consumedAst.right);
                 return GetSubject();
             }
+            // A subject with both a sentence and a menu keeps only its menu, as the sentence is only
+            // set when no menu is present.
+            if (consumedAst.left.right.type == NodeType.subjects)
+                consumedAst.left.right = consumedAst.left.right.right;
             // For a subject with a menu, the whole subject is returned so the menu text can be
             // shown. The menu node is left in place as the next step, and the following Talk(i)
             // resolves it.
@@ -846,9 +850,16 @@ namespace Garleria
                 Gettok();
                 // A choice may be followed by a braced body or by a single alias. Without one, the
                 // choice has no follow-up and MakeChoice returns null for it.
-                if (tok.type == TokenType.leftCurl || tok.type == TokenType.alias)
+                if (tok.type == TokenType.leftCurl)
                 {
                     t3 = Stmt();
+                }
+                else if (tok.type == TokenType.alias)
+                {
+                    // The body is the alias alone, so the lines after the menu stay outside it.
+                    Gettok();
+                    t3 = MakeNode(NodeType.subjects, MakeLeaf(NodeType.alias, tok.value), null);
+                    Gettok();
                 }
                 t = MakeNode(NodeType.choice, t, t3);
                 return MakeNode(NodeType.choices, t, ParseChoice());

@@ -74,5 +74,7 @@ namespace UnityEngine
         {
             this.width = width; this.height = height; this.depth = depth; this.format = format; this.readWrite = readWrite;
         }
+
+        public void Release() { } // no GPU memory here
     }
 }
