@@ -9,7 +9,6 @@ public class Atmosphere : MonoBehaviour
         Player player = Game.Instance.player;
 
         float dayLight = Game.Instance.weather.dayLight;
-        float dayLightAlpha = Game.Instance.weather.dayLight.Remap(0f, 0.7f, 0f, 1f);
 
         fireflies.gameObject.transform.position = player.transform.position;
         dust.gameObject.transform.position = player.transform.position;

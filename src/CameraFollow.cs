@@ -60,15 +60,13 @@ public class CameraFollow : MonoBehaviour
 
     void FixedUpdate()
     {
-        Vector3 velocity = Game.Instance.player.controller.velocity * 0.1f;
-
         // With the exploration skill the offset is widened by 1.4 unless bird's eye view is
         // disabled.
-        bool skipExploration = Game.Instance.state.skills.Contains(Game.SkillID.exploration);
+        bool hasExplorationSkill = Game.Instance.state.skills.Contains(Game.SkillID.exploration);
 
         float explorationExpand = 1f;
 
-        if (skipExploration && !Game.Instance.state.disableBirdsEye)
+        if (hasExplorationSkill && !Game.Instance.state.disableBirdsEye)
         {
             explorationExpand = 1.4f;
         }
@@ -99,16 +97,16 @@ public class CameraFollow : MonoBehaviour
         }
 
         Quaternion targetQuat = Quaternion.LookRotation(targetPos - cam.transform.position);
-        Quaternion qot = Quaternion.Lerp(offsetter.transform.rotation, targetQuat, smoothSpeed);
+        Quaternion offsetterRotation = Quaternion.Lerp(offsetter.transform.rotation, targetQuat, smoothSpeed);
 
         // Only the rotation's x and w come from the lerp; y and z are copied from the current
         // camera rotation.
-        qot.y = cam.transform.rotation.y;
-        qot.z = cam.transform.rotation.z;
+        offsetterRotation.y = cam.transform.rotation.y;
+        offsetterRotation.z = cam.transform.rotation.z;
 
         transform.position = posClamped;
         offsetter.transform.localPosition = offsetPos;
-        offsetter.transform.rotation = qot;
+        offsetter.transform.rotation = offsetterRotation;
 
         Vector3 camPos = offsetter.transform.position;
         float altitude = GetAltitude();

@@ -100,20 +100,20 @@ public class Camp : MonoBehaviour
 
         counterChecker -= Time.deltaTime * Time.timeScale;
 
-        // Despite its name this list holds the roles of buildings already built; each required
+        // This list holds the roles of buildings already built; each required
         // role is matched and removed once, so duplicates need separate buildings.
-        List<Buildable.Role> unbuiltRequired = state.buildings.Select(b => Game.Instance.buildings.Find(t => t.type == b.type).role).ToList();
+        List<Buildable.Role> builtRoles = state.buildings.Select(b => Game.Instance.buildings.Find(t => t.type == b.type).role).ToList();
 
         int validatedRequired = 0;
 
         foreach (Buildable.Role required in buildingsRequired)
         {
-            if (unbuiltRequired.Contains(required))
+            if (builtRoles.Contains(required))
             {
                 validatedRequired++;
             }
 
-            unbuiltRequired.Remove(required);
+            builtRoles.Remove(required);
         }
 
 
@@ -273,13 +273,13 @@ public class Camp : MonoBehaviour
 
     public bool HasRequiredBuildings()
     {
-        List<Buildable.Role> unbuiltRequired = state.buildings.Select(b => Game.Instance.buildings.Find(n => n.type == b.type).role).ToList();
+        List<Buildable.Role> builtRoles = state.buildings.Select(b => Game.Instance.buildings.Find(n => n.type == b.type).role).ToList();
 
         List<Buildable.Role> buildablesNeeded = GetRequiredBuildings();
 
-        foreach (Buildable.Role required in unbuiltRequired)
+        foreach (Buildable.Role required in builtRoles)
         {
-            buildablesNeeded.Remove((required));
+            buildablesNeeded.Remove(required);
         }
 
         return buildablesNeeded.Count == 0;

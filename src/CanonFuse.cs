@@ -14,8 +14,8 @@ public class CanonFuse : Dialoguable
     {
         if (state.block == "hint")
         {
-            string block = await interactable.DialogueStart(state.block);
-            state.block = block;
+            string nextBlock = await interactable.DialogueStart(state.block);
+            state.block = nextBlock;
         }
         else
         {

@@ -63,7 +63,7 @@ public class Cheats : MonoBehaviour
 			// A cheat matches when its comma-joined sequence ends the recent input, and several
 			// cheats can fire on one key. An empty sequence joins to an empty string and matches
 			// every action.
-			if (string.Join(",", (IEnumerable<ActionName>)keySequence).EndsWith(string.Join(",", (IEnumerable<ActionName>)cheat.keySequence)) && cheat.enabled)
+			if (string.Join(",", keySequence).EndsWith(string.Join(",", cheat.keySequence)) && cheat.enabled)
 			{
 				Game.Instance.CreateNotification($"Boom! Cheat {cheat.name} activated!", null);
 				this.Action(cheat.id);

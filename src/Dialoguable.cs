@@ -26,9 +26,9 @@ public class Dialoguable : MonoBehaviour
     public virtual async UniTaskVoid OnInteractionStart(Interactable interactable)
     {
         Game.Instance.player.controller.freeze = true;
-		string block = await interactable.DialogueStart(state.block);
+		string nextBlock = await interactable.DialogueStart(state.block);
 		// Stores the returned block so the next conversation resumes from it.
-		state.block = block;
+		state.block = nextBlock;
         Game.Instance.player.controller.freeze = false;
 		interactable.InteractionEnd();
     }

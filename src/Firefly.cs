@@ -100,13 +100,13 @@ public class Firefly : Item
 		float time = Time.time + startPosition.x;
 		float flicker = time.Wiggle(8.05f, 0.6f, 1.4f);
 		pointLight.intensity = initialIntensity * flicker;
-		pointLight.transform.localScale = new Vector3(1f, 1f, 1f) * flicker;
+		pointLight.transform.localScale = Vector3.one * flicker;
 	}
 
 	private Vector3 GetRandomPosition(bool grounded = false, float randomRange = 1f)
 	{
 		// Casts down 100 units from height 50; if nothing is hit, the point stays at y 50.
-		Vector3 position = new Vector3(Random.Range(0f - randomRange, randomRange), 50f, Random.Range(0f - randomRange, randomRange));
+		Vector3 position = new Vector3(Random.Range(-randomRange, randomRange), 50f, Random.Range(-randomRange, randomRange));
 		position.x += targetPosition.x;
 		position.z += targetPosition.z;
 		if (Physics.Raycast(position, -Vector3.up, out var hitInfo, 100f))
@@ -122,6 +122,6 @@ public class Firefly : Item
 
 	private Vector3 Wiggle(float intensity = 0.1f)
 	{
-		return new Vector3(Random.Range(0f - intensity, intensity), 0f, Random.Range(0f - intensity, intensity));
+		return new Vector3(Random.Range(-intensity, intensity), 0f, Random.Range(-intensity, intensity));
 	}
 }

@@ -158,7 +158,7 @@ public class Game : MonoBehaviour
         Cursor.lockState = CursorLockMode.Confined;
         
         if(flavour.GOG) {
-            var mn = GogGalaxyManager.Instance;
+            _ = GogGalaxyManager.Instance;
         }
         
         // adjust skill buying operation when there are more skills than expected
@@ -550,8 +550,7 @@ public class Game : MonoBehaviour
     // Other stuff
     
     public float GetInventoryWeight(){
-        float inventoryWeight = state.inventory.Aggregate(0.0f, (float weight, ItemType itemType) => weight + items.Find(i => i.type == itemType).weight);
-        return inventoryWeight;
+        return state.inventory.Aggregate(0.0f, (float weight, ItemType itemType) => weight + items.Find(i => i.type == itemType).weight);
     }
     
     /****************************/

@@ -28,9 +28,9 @@ public class GlowingTrunk : MonoBehaviour
         else on = false;
         glowingLight.enabled = on;
         floatingParticules.gameObject.SetActive(on);
-        var shape = floatingParticules.emission;
+        var emission = floatingParticules.emission;
         // Particle rate rises as light fades, e.g. dayLight 0.1 gives 225 per second.
-        shape.rateOverTime = (1 - dayLight) * 250;
+        emission.rateOverTime = (1 - dayLight) * 250;
         source.mute = !on;
 
         if (on)

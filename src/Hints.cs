@@ -28,7 +28,6 @@ public class Hints : MonoBehaviour
         var state = Game.Instance.state;
         var closestCamp = Game.Instance.player.currentCamp;
         var weather = Game.Instance.weather;
-        var moveKey = Game.Instance.GetKeyName("Clear");
         var menuKey = Game.Instance.GetKeyName("Menu");
         var mapKey = Game.Instance.GetKeyName("Map");
         var inCamp = closestCamp != null;
@@ -48,14 +47,8 @@ public class Hints : MonoBehaviour
             wildernessCounter = 0;
         }
 
-        var needsTents = inCamp && closestCamp.placesToSleep < closestCamp.campers.Count;
-        var needsFood = inCamp && closestCamp.placesToEat == 0;
-        var needsEnergy = inCamp && closestCamp.energy < 0.3f;
-        var needsHappiness = inCamp && closestCamp.happiness < 0.3f;
-        var needsFire = inCamp && !closestCamp.state.fireBurning;
         var canCollect = inCamp && closestCamp.state.buildings.Any(b => b.inventory.Count > 0);
         var cannotBuild = inCamp && !closestCamp.state.buildings.Any(t => t.type == Buildable.Type.marketplace);
-        var isDay = weather.isDay;
         var isEvening = weather.isEvening;
         var isNight = !weather.isDay;
 

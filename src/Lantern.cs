@@ -26,7 +26,7 @@ public class Lantern : Item
         float t = Time.time + transform.position.x;
 
         firefly.transform.position = initialPosition + new Vector3(t.Wiggle(3.254f, -0.1f, 0.1f), 0, t.Wiggle(5.783f, -0.1f, 0.1f));
-        firefly.transform.localScale = new Vector3(1, 1, 1) * t.Wiggle(6.564f, 0.75f, 1.25f);
+        firefly.transform.localScale = Vector3.one * t.Wiggle(6.564f, 0.75f, 1.25f);
     }
 
     public void OnInteractionEnter(Interactable interactable)

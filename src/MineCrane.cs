@@ -114,7 +114,7 @@ public class MineCrane : MonoBehaviour
         string actionName = "Jump";
         // The phase tells whether Jump is held, which drives movement. triggered is only true on
         // the frame it was pressed, which flips direction.
-        bool moveTroleyChanged = inputs.actions[actionName].phase == InputActionPhase.Performed;
+        bool moveTroley = inputs.actions[actionName].phase == InputActionPhase.Performed;
         bool moveTroleyDirChanged = inputs.actions[actionName].triggered;
 
         // Rotate boom clockwise
@@ -146,7 +146,7 @@ public class MineCrane : MonoBehaviour
         Vector3 troleyPos = troley.transform.localPosition;
 
         // Moves 1 unit per second while Jump is held. moveTroleyDir true moves toward negative x.
-        troleyPos.x += (moveTroleyDir ? -1 : 1) * ((moveTroleyChanged ? 1 : 0)) * Time.deltaTime;
+        troleyPos.x += (moveTroleyDir ? -1 : 1) * (moveTroley ? 1 : 0) * Time.deltaTime;
         // The end limit must have a smaller local x than the start limit, or the clamp pins the
         // trolley.
         troleyPos.x = Mathf.Clamp(troleyPos.x, troleyEndLimit.localPosition.x, troleyStartLimit.localPosition.x);

@@ -56,7 +56,7 @@ public class MusicTrigger : MonoBehaviour
 
             // Distance is measured to the nearest point of the mesh, so standing inside or on it
             // gives full volume.
-            var distanceVolume = (float)Vector3.Distance(meshCollider.ClosestPoint(playerPosition), playerPosition).Remap(0, attenuationDistance, 1, 0);
+            var distanceVolume = Vector3.Distance(meshCollider.ClosestPoint(playerPosition), playerPosition).Remap(0, attenuationDistance, 1, 0);
             // With an override of 1 the music is silenced completely.
             audioSource.volume = initialVolume * distanceVolume * enableMusic * discoveredVolume * (1f - OverrideVolume);
         }

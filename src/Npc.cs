@@ -313,7 +313,6 @@ public class Npc : MonoBehaviour
 		bool isTired = buildingsWanted.Contains(Buildable.Role.rest) && state.energy <= 0;
 		bool isHungry = buildingsWanted.Contains(Buildable.Role.eat) && state.satiety <= 0;
 		bool wantsToEntertain = buildingsWanted.Contains(Buildable.Role.entertain) && UnityEngine.Random.value < 0.25f;
-		bool isDay = Game.Instance.weather.isDay;
 		bool isNight = !Game.Instance.weather.isDay;
 		// The evening flag stands in for morning cold. It only matters when the camp fire is not
 		// burning.

@@ -34,9 +34,9 @@ public class Player : MonoBehaviour
         Blink();
 
         // Torch is lit only at night and when not in a vehicle.
-        var thirdPerson = !Game.Instance.weather.isDay && controller.vehicule == null;
-        torch.gameObject.SetActive(thirdPerson);
-        torch.flameLight.enabled = thirdPerson;
+        var torchLit = !Game.Instance.weather.isDay && controller.vehicule == null;
+        torch.gameObject.SetActive(torchLit);
+        torch.flameLight.enabled = torchLit;
 
         var nightSkill = Game.Instance.state.skills.Contains(Game.SkillID.night);
         var backpackingSkill = Game.Instance.state.skills.Contains(Game.SkillID.backpacking);

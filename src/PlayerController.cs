@@ -219,15 +219,15 @@ public class PlayerController : MonoBehaviour
         // Ground may be absent; clamping happens before the new position is computed.
         Game.Instance.ground?.Clamp(transform);
 
-        Vector3 vel = transform.position;
+        Vector3 newPosition = transform.position;
 
         smoothedAcceleration = Vector3.Lerp(smoothedAcceleration, acceleration, 0.2f);
 
         // Scaled by timeScale as well as deltaTime, so slowed time shortens steps twice.
-        vel += smoothedAcceleration * (Time.deltaTime * Time.timeScale);
+        newPosition += smoothedAcceleration * (Time.deltaTime * Time.timeScale);
 
         // apply velocity
-        rb.MovePosition(vel);
+        rb.MovePosition(newPosition);
 
         // Measured velocity from real displacement, used elsewhere instead of the rigidbody's.
         velocity = (transform.position - previousPosition) / (Time.deltaTime * Time.timeScale);
@@ -245,7 +245,7 @@ public class PlayerController : MonoBehaviour
     void DetectSurface()
     {
         // Layers 2 and 12 are excluded from surface checks.
-        int mask = ~(1 << 2) & ~(1 << 12); // (not the ignore raycast layer) & (not the glider layer)
+        int mask = ~Physics.IgnoreRaycastLayer & ~(1 << 12); // (not the ignore raycast layer) & (not the glider layer)
         Player player = Game.Instance.player;
 
         var colliders = Physics.OverlapSphere(groundSphere.position, groundSphere.localScale.x / 2, mask);
@@ -292,10 +292,10 @@ public class PlayerController : MonoBehaviour
         int mask = ~(1 << 12); // not the glider layer
 
         // first we fire a raycast from current position directly at the ground.
-        bool upwardRay = Physics.Raycast(position, -Vector3.up, Mathf.Infinity, mask);
+        bool groundBelow = Physics.Raycast(position, -Vector3.up, Mathf.Infinity, mask);
 
         // Only if nothing is below does it cast from 100 units higher and teleport to that hit.
-        if (!upwardRay && Physics.Raycast(position + Vector3.up * 100, -Vector3.up, out RaycastHit hit, Mathf.Infinity, mask))
+        if (!groundBelow && Physics.Raycast(position + Vector3.up * 100, -Vector3.up, out RaycastHit hit, Mathf.Infinity, mask))
         {
             rb.velocity = Vector3.zero;
             position = hit.point;

@@ -114,9 +114,9 @@ public class Quest : MonoBehaviour
 
         quest.completed = true;
 
-        var text2 = Game.Instance.Translate("completed_quest", Game.Instance.Translate($"quest_{questName}_title"));
+        var text = Game.Instance.Translate("completed_quest", Game.Instance.Translate($"quest_{questName}_title"));
         Game.Instance.soundManager.Play("QuestCompleted");
-        Game.Instance.CreateMessage(text2, iconQuestCompleted);
+        Game.Instance.CreateMessage(text, iconQuestCompleted);
         // Each completion grants 75 experience.
         Game.Instance.AddExperience(75);
         Game.Instance.CheckIfAllQuestsCompleted(gameState);

@@ -24,10 +24,10 @@ public class UiSkill: MonoBehaviour{
     GameState state = Game.Instance.state;
     bool active = state.skills.Contains(skill.id);
     // Owned skills the state has switched off are shown without their checkmark.
-    bool highlyBuggy =
+    bool switchedOff =
       (skill.id == Game.SkillID.athletism && state.disableAthlete)
       || (skill.id == Game.SkillID.exploration && state.disableBirdsEye);
-    bool canBorrow = state.skillPoints >= skill.points;
+    bool canAfford = state.skillPoints >= skill.points;
     bool isLocked = Game.Instance.flavour.demo && skill.lockedInDemo;
     checkmark.showCross = active;
     title.text = Game.Instance.Translate(skill.title);
@@ -39,7 +39,7 @@ public class UiSkill: MonoBehaviour{
     }
     skillPoints.text = skill.points.ToString();
     // Cost shows in the danger colour only when the skill is unowned and unaffordable.
-    if(!canBorrow && !active){
+    if(!canAfford && !active){
       skillPoints.color = Game.Instance.refs.colors.danger;
     }else{
       skillPoints.color = Game.Instance.refs.colors.grey;
@@ -52,6 +52,6 @@ public class UiSkill: MonoBehaviour{
       image.color = Game.Instance.refs.colors.grey;
     }
     // Checked only when owned and not switched off by state.
-    checkmark.Check(active && !highlyBuggy);
+    checkmark.Check(active && !switchedOff);
   }
 }

@@ -40,7 +40,7 @@ public class WindowGraphics : Window
         // same as the quality level index stored in settings.
         dropdownImageQuality.ClearOptions();
 
-        foreach (string v in (IEnumerable<string>)QualitySettings.names)
+        foreach (string v in QualitySettings.names)
         {
             Dropdown.OptionData data = new Dropdown.OptionData();
             data.text = v;
@@ -88,7 +88,7 @@ public class WindowGraphics : Window
     public void SetRenderScale(float renderScale)
     {
         Settings settings = Game.Instance.settings;
-        Debug.Log((object)renderScale);
+        Debug.Log(renderScale);
         settings.renderScale = renderScale;
         settings.Apply();
     }

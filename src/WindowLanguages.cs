@@ -15,19 +15,19 @@ public class WindowLanguages : Window
     {
         Settings.Languages language = Game.Instance.settings.language;
 
-        int js = 0;
+        int childIndex = 0;
         foreach (Transform t in languages.transform)
         {
             Button b = t.gameObject.GetComponent<Button>();
             // Language enum values are offset by one from child order: child 0 matches enum value
             // 1.
-            if ((int)language == js + 1)
+            if ((int)language == childIndex + 1)
             {
                 b.Select();
-                SetScroll(js);
+                SetScroll(childIndex);
                 firstSelected = b;
             }
-            js++;
+            childIndex++;
         }
     }
 

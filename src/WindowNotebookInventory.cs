@@ -54,17 +54,17 @@ public class WindowNotebookInventory : Window
         // itemsOrder sort after listed ones by using 99.
         var orderedItems = gameState.inventory
             .GroupBy(s => s) // Step 1: Group by enum type
-            .OrderBy(d => itemsOrder.Contains((Game.ItemType) d.Key) ? itemsOrder.IndexOf((Game.ItemType) d.Key) : 99 ) // Step 2: Order by position in itemsOrder, unlisted items last
+            .OrderBy(d => itemsOrder.Contains(d.Key) ? itemsOrder.IndexOf(d.Key) : 99 ) // Step 2: Order by position in itemsOrder, unlisted items last
             .ToList(); // Convert to a list if needed
 
         // Generate UI items
         List<Button> buttons = new List<Button>();
 
         int i = 0;
-        foreach (var uniqueItemCartCategory in orderedItems)
+        foreach (var itemGroup in orderedItems)
         {
-            Game.ItemType type = uniqueItemCartCategory.Key;
-            int amount = uniqueItemCartCategory.Count();
+            Game.ItemType type = itemGroup.Key;
+            int amount = itemGroup.Count();
             var item = Game.Instance.items.Find(t => t.type == type);
 
             var m = Instantiate(uiItemInventory);

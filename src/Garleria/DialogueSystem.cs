@@ -205,13 +205,13 @@ namespace Garleria
             /// </summary>
             public Node Clone()
             {
-                Node temp = null;
-                Node temp2 = null;
+                Node leftClone = null;
+                Node rightClone = null;
                 if (left != null)
-                    temp = left.Clone();
+                    leftClone = left.Clone();
                 if (right != null)
-                    temp2 = right.Clone();
-                return new Node(type, temp, temp2, value);
+                    rightClone = right.Clone();
+                return new Node(type, leftClone, rightClone, value);
             }
         }
 
@@ -781,8 +781,7 @@ namespace Garleria
                         leftValue = rightValue;
                     else if (rightValue != null)
                         leftValue = MakeNode(NodeType.subjects, leftValue, rightValue);
-                    Node rightValue2 = MakeNode(NodeType.subject, leftSubject, leftValue);
-                    output = ParseNextSubject(rightValue2);
+                    output = ParseNextSubject(MakeNode(NodeType.subject, leftSubject, leftValue));
                 }
                 else
                     ParseError("unexpected ident", mark.line, mark.col);
@@ -846,22 +845,22 @@ namespace Garleria
                 // if starting with a '-'
                 Gettok();
                 Node t = MakeLeaf(NodeType.sentence, tok.value);
-                Node t3 = null;
+                Node body = null;
                 Gettok();
                 // A choice may be followed by a braced body or by a single alias. Without one, the
                 // choice has no follow-up and MakeChoice returns null for it.
                 if (tok.type == TokenType.leftCurl)
                 {
-                    t3 = Stmt();
+                    body = Stmt();
                 }
                 else if (tok.type == TokenType.alias)
                 {
                     // The body is the alias alone, so the lines after the menu stay outside it.
                     Gettok();
-                    t3 = MakeNode(NodeType.subjects, MakeLeaf(NodeType.alias, tok.value), null);
+                    body = MakeNode(NodeType.subjects, MakeLeaf(NodeType.alias, tok.value), null);
                     Gettok();
                 }
-                t = MakeNode(NodeType.choice, t, t3);
+                t = MakeNode(NodeType.choice, t, body);
                 return MakeNode(NodeType.choices, t, ParseChoice());
             }
             return null;
