@@ -237,10 +237,10 @@ namespace UnityEngine
             switch (co.wait)
             {
                 case null: return false;
-                case WaitForSeconds w: return Time.time < co.waitUntil;
-                case WaitForSecondsRealtime w: return Time.unscaledTime < co.waitUntil;
+                case WaitForSeconds: return Time.time < co.waitUntil;
+                case WaitForSecondsRealtime: return Time.unscaledTime < co.waitUntil;
                 case Coroutine other: return !other.done;
-                case IEnumerator e: return false;
+                case IEnumerator: return false;
                 default: return false;
             }
         }

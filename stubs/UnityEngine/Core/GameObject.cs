@@ -68,7 +68,7 @@ namespace UnityEngine
             {
                 if (type.IsInstanceOfType(transformComponent)) return transformComponent;
                 var replaced = (Transform)Activator.CreateInstance(type, true);
-                transformComponent.MoveTo(replaced);
+                transformComponent.HandOverTo(replaced);
                 components[components.IndexOf(transformComponent)] = replaced;
                 replaced.owner = this;
                 transformComponent = replaced;

@@ -8,7 +8,7 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; set; } = Engine.FrameTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
         public static float fixedTime { get { return time; } }
@@ -16,7 +16,7 @@ namespace UnityEngine
         internal static void ResetClock()
         {
             deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0f;
-            fixedDeltaTime = 0.02f;
+            fixedDeltaTime = Engine.FrameTime;
             timeScale = 1f;
             frameCount = 0;
         }

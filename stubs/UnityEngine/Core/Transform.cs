@@ -12,15 +12,15 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
-        internal void MoveTo(Transform other)
+        internal void HandOverTo(Transform replacement)
         {
-            other.localPosition = localPosition;
-            other.localRotation = localRotation;
-            other.localScale = localScale;
-            other.parentTransform = parentTransform;
-            if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(this)] = other;
-            other.children.AddRange(children);
-            foreach (var c in children) c.parentTransform = other;
+            replacement.localPosition = localPosition;
+            replacement.localRotation = localRotation;
+            replacement.localScale = localScale;
+            replacement.parentTransform = parentTransform;
+            if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(this)] = replacement;
+            replacement.children.AddRange(children);
+            foreach (var c in children) c.parentTransform = replacement;
             children.Clear();
         }
 

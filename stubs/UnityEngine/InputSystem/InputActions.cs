@@ -120,7 +120,7 @@ namespace UnityEngine.InputSystem
         {
             m_Phase = InputActionPhase.Disabled;
             m_Triggered = false;
-            m_Vector = new Vector2(0f, 0f);
+            m_Vector = Vector2.zero;
             m_ReleaseAtEndOfFrame = false;
         }
 
@@ -129,7 +129,7 @@ namespace UnityEngine.InputSystem
         {
             object v = default(TValue);
             bool performed = m_Phase == InputActionPhase.Performed;
-            if (typeof(TValue) == typeof(Vector2)) v = enabled ? m_Vector : new Vector2(0f, 0f);
+            if (typeof(TValue) == typeof(Vector2)) v = enabled ? m_Vector : Vector2.zero;
             else if (typeof(TValue) == typeof(float))
             {
                 float len = (float)Math.Sqrt(m_Vector.x * m_Vector.x + m_Vector.y * m_Vector.y);
@@ -152,7 +152,7 @@ namespace UnityEngine.InputSystem
         internal void Release()
         {
             if (!enabled) return;
-            m_Vector = new Vector2(0f, 0f);
+            m_Vector = Vector2.zero;
             m_Phase = InputActionPhase.Waiting;
             m_ReleaseAtEndOfFrame = false;
         }

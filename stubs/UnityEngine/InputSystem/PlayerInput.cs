@@ -54,14 +54,14 @@ namespace UnityEngine.InputSystem
         public void Perform(string actionName)
         {
             var a = Find(actionName);
-            if (a != null && a.Press(new Vector2(0f, 0f))) Send(a);
+            if (a != null && a.Press(Vector2.zero)) Send(a);
         }
 
         // Perform, then release when the frame ends (InputSystem.EndFrame).
         public void Tap(string actionName)
         {
             var a = Find(actionName);
-            if (a != null && a.Press(new Vector2(0f, 0f))) { a.m_ReleaseAtEndOfFrame = true; Send(a); }
+            if (a != null && a.Press(Vector2.zero)) { a.m_ReleaseAtEndOfFrame = true; Send(a); }
         }
 
         // Host hook (`move`): holds a value (ReadValue<Vector2>); non-zero performs and sends "On<name>", zero releases.
@@ -151,11 +151,11 @@ namespace UnityEngine.InputSystem
         {
             switch ((part ?? "").ToLowerInvariant())
             {
-                case "up": return new Vector2(0f, 1f);
-                case "down": return new Vector2(0f, -1f);
-                case "left": return new Vector2(-1f, 0f);
-                case "right": return new Vector2(1f, 0f);
-                default: return new Vector2(0f, 0f);
+                case "up": return Vector2.up;
+                case "down": return Vector2.down;
+                case "left": return Vector2.left;
+                case "right": return Vector2.right;
+                default: return Vector2.zero;
             }
         }
 

@@ -52,8 +52,8 @@ namespace UnityEngine
 
         struct Entry
         {
-            public Collider c;
-            public Bounds b;
+            public Collider collider;
+            public Bounds bounds;
             public Rigidbody rb;
             public bool trigger;
             public bool dynamic;
@@ -166,22 +166,22 @@ namespace UnityEngine
             {
                 if (!c.Live) continue;
                 var rb = c.attachedRigidbody;
-                live.Add(new Entry { c = c, b = c.bounds, rb = rb, trigger = c.isTrigger, dynamic = rb != null && !rb.isKinematic });
+                live.Add(new Entry { collider = c, bounds = c.bounds, rb = rb, trigger = c.isTrigger, dynamic = rb != null && !rb.isKinematic });
             }
             Simulate();
-            live.Sort((p, q) => p.b.min.x.CompareTo(q.b.min.x));
+            live.Sort((p, q) => p.bounds.min.x.CompareTo(q.bounds.min.x));
 
             nextTouching.Clear();
             nextSet.Clear();
             for (int i = 0; i < live.Count; i++)
             {
                 Entry a = live[i];
-                float reach = a.b.max.x + ContactSkin;
+                float reach = a.bounds.max.x + ContactSkin;
                 for (int j = i + 1; j < live.Count; j++)
                 {
                     Entry b = live[j];
-                    if (b.b.min.x > reach) break;
-                    if (a.c.owner == b.c.owner) continue;
+                    if (b.bounds.min.x > reach) break;
+                    if (a.collider.owner == b.collider.owner) continue;
                     if (a.rb != null && ReferenceEquals(a.rb, b.rb)) continue;
                     bool trigger = a.trigger || b.trigger;
                     bool overlap;
@@ -189,17 +189,17 @@ namespace UnityEngine
                     {
                         // As in Unity, trigger messages need a rigidbody (kinematic or not) on one side.
                         if (a.rb == null && b.rb == null) continue;
-                        overlap = a.b.Intersects(b.b);
+                        overlap = a.bounds.Intersects(b.bounds);
                     }
                     else
                     {
                         if (!a.dynamic && !b.dynamic) continue;
-                        Bounds ab = a.b;
+                        Bounds ab = a.bounds;
                         ab.Expand(ContactSkin * 2f);
-                        overlap = ab.Intersects(b.b);
+                        overlap = ab.Intersects(b.bounds);
                     }
                     if (!overlap) continue;
-                    var pair = new Pair { a = a.c, b = b.c, trigger = trigger };
+                    var pair = new Pair { a = a.collider, b = b.collider, trigger = trigger };
                     if (nextSet.Add(pair)) nextTouching.Add(pair);
                 }
             }
@@ -241,8 +241,8 @@ namespace UnityEngine
                 foreach (var e in live)
                 {
                     if (e.trigger || !ReferenceEquals(e.rb, rb)) continue;
-                    Bounds s = shape ?? e.b;
-                    s.Encapsulate(e.b);
+                    Bounds s = shape ?? e.bounds;
+                    s.Encapsulate(e.bounds);
                     shape = s;
                 }
                 Vector3 step = rb.Integrate(Time.fixedDeltaTime);
@@ -252,9 +252,9 @@ namespace UnityEngine
                 foreach (var o in live)
                 {
                     if (o.trigger || ReferenceEquals(o.rb, rb)) continue;
-                    float top = o.b.max.y;
+                    float top = o.bounds.max.y;
                     if (before.min.y < top - ContactSkin || after.min.y >= top) continue;
-                    if (after.max.x <= o.b.min.x || after.min.x >= o.b.max.x || after.max.z <= o.b.min.z || after.min.z >= o.b.max.z) continue;
+                    if (after.max.x <= o.bounds.min.x || after.min.x >= o.bounds.max.x || after.max.z <= o.bounds.min.z || after.min.z >= o.bounds.max.z) continue;
                     lift = Math.Max(lift, top - after.min.y);
                 }
                 if (lift > 0f) rb.Land(lift);
@@ -263,7 +263,7 @@ namespace UnityEngine
             {
                 Entry e = live[i];
                 if (e.rb == null) continue;
-                e.b = e.c.bounds;
+                e.bounds = e.collider.bounds;
                 live[i] = e;
             }
         }

@@ -6,7 +6,7 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public float intensity = 1f;
-        public Color color = new Color(1f, 1f, 1f, 1f);
+        public Color color = Color.white;
         public float range = 10f;
     }
 

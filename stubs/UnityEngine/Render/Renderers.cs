@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public class Material : Object
     {
-        public Color color = new Color(1f, 1f, 1f, 1f);
+        public Color color = Color.white;
         public Material() { name = "Material"; }
         public Material(Material source) { name = source.name; color = source.color; }
     }
@@ -21,7 +21,7 @@ namespace UnityEngine
             get { if (shared == null) shared = new Material { name = "Default-Material" }; return shared; }
             set { shared = value; }
         }
-        public Bounds bounds { get { return new Bounds(transform.position, new Vector3(1f, 1f, 1f)); } }
+        public Bounds bounds { get { return new Bounds(transform.position, Vector3.one); } }
     }
 
     public class MeshRenderer : Renderer { }

@@ -57,7 +57,7 @@ namespace UnityEngine
         // Nothing is rendered, so the read area comes out blank (transparent black).
         public void ReadPixels(Rect source, int destX, int destY)
         {
-            for (int i = 0; i < pixels.Length; i++) pixels[i] = new Color(0f, 0f, 0f, 0f);
+            for (int i = 0; i < pixels.Length; i++) pixels[i] = Color.clear;
         }
     }
 

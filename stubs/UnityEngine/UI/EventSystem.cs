@@ -28,8 +28,7 @@ namespace UnityEngine.EventSystems
                 if (s_Current == null)
                 {
                     var go = new GameObject("EventSystem");
-                    var es = go.AddComponent<EventSystem>();
-                    s_Current = es;
+                    s_Current = go.AddComponent<EventSystem>();
                 }
                 return s_Current;
             }
