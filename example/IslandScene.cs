@@ -124,7 +124,7 @@ public static class IslandScene
         player.selfInteractable = self;
         player.torch = torch;
         player.kevin = kevin;
-        player.head = Make.Obj("Head", kevin.transform, null);
+        player.head = Make.Obj("Head", kevin.transform);
         player.head.transform.localPosition = new Vector3(0, 1.7f, 0);
         player.holder = Make.Obj("Holder", kevin.transform);
         player.holder.transform.localPosition = new Vector3(0, 1.2f, 0.5f);
@@ -447,7 +447,7 @@ public static class IslandScene
         lamp.repairedObject = Make.Add<Light>("LampLight", go.transform).gameObject;
     }
 
-    // The island's camps (J23-J26): every camp with its boundaries, start stock, required roles, workshop and
+    // The island's camps: every camp with its boundaries, start stock, required roles, workshop and
     // campers; the building prefabs, one a Buildable.Type; the workshop, building editor and marketplace windows.
     // id, centre x z, start stock, required roles, the campers' wishes (';' between campers); the park is no camp to find.
     static readonly string[] campTable = {
@@ -875,7 +875,7 @@ public static class IslandScene
         telescope.gameObject.AddComponent<InteractionAchievement>().achievement = "TELESCOPE";
     }
 
-    // The island's rides and tools (J32-J38): the hot air balloon, the mine entrance, the cable car with its
+    // The island's rides and tools: the hot air balloon, the mine entrance, the cable car with its
     // pylons, a moving platform, a camera view, the demo walls and end window, and the editor screenshot rigs.
     static void Rides(Game game, Transform canvas)
     {

@@ -24,7 +24,7 @@ public static class MineScene
         game.mapWindow = map;
     }
 
-    // The mine's rides (J33): the way back to the island, the door that opens for the wagon, the wagon on its
+    // The mine's rides: the way back to the island, the door that opens for the wagon, the wagon on its
     // rails, the crane, a camera view, the dripping water and the demo's end window.
     static void Rides(Game game, Transform canvas)
     {

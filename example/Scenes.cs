@@ -197,7 +197,7 @@ public static class Make
         go.AddComponent<Animator>();
         var inter = go.AddComponent<Interactable>();
         inter.dialogue = Dialogue(dialogue ?? name);
-        var head = Obj("Head", Obj("Spine", Obj("Hips", Obj("Rig", go.transform).transform).transform).transform, position + Vector3.up * 1.7f);
+        Obj("Head", Obj("Spine", Obj("Hips", Obj("Rig", go.transform).transform).transform).transform, position + Vector3.up * 1.7f);
         Obj("Gaze", go.transform, position + Vector3.up * 1.7f + Vector3.forward);
         var npc = go.AddComponent<T>();
         npc.alreadySpawned = spawned;

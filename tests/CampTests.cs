@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-// J23-J26: camps found, built in, buildings edited, camp life; then the camp, workshop, building and villager rules.
+// Camps found, built in, buildings edited, camp life; then the camp, workshop, building and villager rules.
 public class CampTests : HostTest
 {
     private static readonly Vector3 cove = new Vector3(10, 0, 18);

@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using static GameState;
 
-// J35-J38: the demo and Christmas flavours, achievements through the platform stand-ins, the screenshot tools.
+// The demo and Christmas flavours, achievements through the platform stand-ins, the screenshot tools.
 public class FlavourTests : HostTest
 {
     private int Count(string text) { return Regex.Matches(Out, Regex.Escape(text)).Count; }

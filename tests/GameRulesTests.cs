@@ -4,7 +4,7 @@ using UnityEngine.InputSystem;
 using Xunit;
 using static Game;
 
-// Rules under J2-J5: translation, inventory and experience, on the island the host builds.
+// Game rules: translation, inventory and experience, on the island the host builds.
 public class GameRulesTests : HostTest
 {
     public GameRulesTests() { Island(); }

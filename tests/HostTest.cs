@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 
-// Base of the job tests: the host's own start, a temporary save folder, and the printed lines.
+// Base of the host-driven tests: the host's own start, a temporary save folder, and the printed lines.
 public abstract class HostTest : IDisposable
 {
     protected readonly StringWriter printed = new StringWriter();

@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J1-J4, J10: launch, save slots, quit and the settings window, through the host's menu scene.
+// Launch, save slots, quit and the settings window, through the host's menu scene.
 public class MenuTests : HostTest
 {
     [Fact]

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J16-J19: the notebook's cover and pages, the inventory, map and skills pages, skill effects, and the page rules.
+// The notebook's cover and pages, the inventory, map and skills pages, skill effects, and the page rules.
 public class NotebookTests : HostTest
 {
     private static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }

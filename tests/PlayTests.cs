@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static PlayerController;
 
-// J11-J15, J20-J22: play on the island (move, talk, collect, levels, quests, hints, cheats, day and night), then their rules.
+// Play on the island (move, talk, collect, levels, quests, hints, cheats, day and night), then their rules.
 public class PlayTests : HostTest
 {
     private Player P { get { return Game.player; } }
@@ -17,7 +17,7 @@ public class PlayTests : HostTest
     private static T Named<T>(string name) where T : Component { return Engine.AllGameObjects.First(g => g.name == name).GetComponent<T>(); }
 
     [Fact]
-    public void J11_MoveWalksSwimsFalls_JumpsFromTheGround_AndTheCameraFollows()
+    public void MoveWalksSwimsFalls_JumpsFromTheGround_AndTheCameraFollows()
     {
         Island();
         var start = P.transform.position;
@@ -78,7 +78,7 @@ public class PlayTests : HostTest
     }
 
     [Fact]
-    public void J12_TalkToAVillager_PickAChoice_Dismiss_AndPew()
+    public void TalkToAVillager_PickAChoice_Dismiss_AndPew()
     {
         Island();
         Do("walkto Abott");
@@ -118,7 +118,7 @@ public class PlayTests : HostTest
     }
 
     [Fact]
-    public void J13_CollectItems_UntilTooHeavy_FirefliesAtNight_AndRespawn()
+    public void CollectItems_UntilTooHeavy_FirefliesAtNight_AndRespawn()
     {
         Island(s =>
         {
@@ -176,7 +176,7 @@ public class PlayTests : HostTest
     }
 
     [Fact]
-    public void J14_ExperienceRaisesTheLevel_ShowsTheMessageLater_AndLaurelsAtTheLast()
+    public void ExperienceRaisesTheLevel_ShowsTheMessageLater_AndLaurelsAtTheLast()
     {
         Island(s => s.experience = 95);
         Do("walkto Coin1", "press Action");
@@ -200,7 +200,7 @@ public class PlayTests : HostTest
     }
 
     [Fact]
-    public void J15_BeginAndCompleteQuests_OnceEach_AndAllQuestsAchievement()
+    public void BeginAndCompleteQuests_OnceEach_AndAllQuestsAchievement()
     {
         Island();
         Assert.NotNull(Game.quest.Begin(Quest.Id.findCamps));
@@ -226,14 +226,14 @@ public class PlayTests : HostTest
     }
 
     [Fact]
-    public void J20_HintsComeEveryInterval_ButNotWithAWindowEarlyOrLate_AndTheIntervalGrows()
+    public void HintsComeEveryInterval_ButNotWithAWindowEarlyOrLate_AndTheIntervalGrows()
     {
         const string hint = "[notification] You are carrying too much";
         Island(s => { s.dayProgression = 0.5f; s.level = 3; s.inventory.AddRange(Enumerable.Repeat(Game.ItemType.wood, 61)); });
         // Ctrl+Alt+PageUp four times: time runs 5 times faster, and the hint timers (scaled twice) 25 times.
         Input.Press(KeyCode.LeftControl);
         Input.Press(KeyCode.LeftAlt);
-        for (int i = 0; i < 4; i++) { Input.Press(KeyCode.PageUp); Host.Run(0.02f); Input.Release(KeyCode.PageUp); }
+        for (int i = 0; i < 4; i++) { Input.Press(KeyCode.PageUp); Host.Run(Engine.FrameTime); Input.Release(KeyCode.PageUp); }
         Input.ReleaseAll();
         Assert.Equal(5f, Time.timeScale);
         Do("wait 0.4");
@@ -261,7 +261,7 @@ public class PlayTests : HostTest
     }
 
     [Fact]
-    public void J21_CheatSequencesWithAWindowOpen()
+    public void CheatSequencesWithAWindowOpen()
     {
         Island();
         const string konami = "up up down down left right left right jump action";
@@ -295,7 +295,7 @@ public class PlayTests : HostTest
     }
 
     [Fact]
-    public void J22_DayAndNight_LightsLighthouseTrunksTorch_AndAWeek()
+    public void DayAndNight_LightsLighthouseTrunksTorch_AndAWeek()
     {
         Island(s => s.dayProgression = 0.5f);
         float day = Game.state.dayProgression;

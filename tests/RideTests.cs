@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using static GameState;
 
-// J32-J34: the hot air balloon, the mine (map triggers, door, wagon, crane) and the cable car.
+// The hot air balloon, the mine (map triggers, door, wagon, crane) and the cable car.
 public class RideTests : HostTest
 {
     private void Mine(Vector3 at) { Island(s => { s.map = Game.Map.mine; s.playerPosition = at; }); }

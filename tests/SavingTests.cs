@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J5: autosave on the island, save when leaving to the menu and on a map change, full restore on load.
+// Autosave on the island, save when leaving to the menu and on a map change, full restore on load.
 public class SavingTests : HostTest
 {
     private GameState Saved()

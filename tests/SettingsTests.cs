@@ -7,7 +7,7 @@ using UnityEngine.Rendering.Universal;
 using UnityEngine.UI;
 using Xunit;
 
-// J6-J9: language, audio, graphics and controls windows of the settings, and the Settings rules.
+// Language, audio, graphics and controls windows of the settings, and the Settings rules.
 public class SettingsTests : HostTest
 {
     private static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }

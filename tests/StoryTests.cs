@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-// J27-J31: the story's cinematics, the villagers' quests, the object quests and the fun objects on the island.
+// The story's cinematics, the villagers' quests, the object quests and the fun objects on the island.
 public class StoryTests : HostTest
 {
     static GameState State { get { return Game.state; } }
@@ -38,7 +38,7 @@ public class StoryTests : HostTest
     void TalkTo(string name, params int[] picks) { Go(name); Talk(picks); }
 
     [Fact]
-    public void J27_NewGame_PlaysTheIntro_NannasTalk_QuestAndHint_ThenNannaMovesWithTheStory()
+    public void NewGame_PlaysTheIntro_NannasTalk_QuestAndHint_ThenNannaMovesWithTheStory()
     {
         NewGame();
         Assert.NotNull(Game.currentCinematic);
@@ -66,7 +66,7 @@ public class StoryTests : HostTest
     }
 
     [Fact]
-    public void J28_TurtleRock_ThenPilgrimPeak_PlayTheirCinematics_AndTheEndGameTriggerEndsTheStory()
+    public void TurtleRock_ThenPilgrimPeak_PlayTheirCinematics_AndTheEndGameTriggerEndsTheStory()
     {
         Island();
         Go("CinematicTurtleRock");
@@ -84,7 +84,7 @@ public class StoryTests : HostTest
         Assert.True(GameObject.Find("EndGameTrigger"));
         Assert.Equal(GameState.Stage.didOutro, State.stage);
         Assert.False(Game.player.freeze);
-        Assert.Equal((int)GameState.Stage.didOutro, (int)Saved().stage);
+        Assert.Equal(GameState.Stage.didOutro, Saved().stage);
     }
 
     GameState Saved()
@@ -95,7 +95,7 @@ public class StoryTests : HostTest
     }
 
     [Fact]
-    public void J29_VillagerQuests_PlayThroughTheirDialogues()
+    public void VillagerQuests_PlayThroughTheirDialogues()
     {
         Island(s => s.inventory.AddRange(Enumerable.Repeat(ItemType.coin, 20)));
         // Adriana hides at her spot, is found there, and completes hide and seek.
@@ -244,7 +244,7 @@ public class StoryTests : HostTest
     }
 
     [Fact]
-    public void J30_ObjectQuests_LetterNoteFlowersWellHeartAndLanterns()
+    public void ObjectQuests_LetterNoteFlowersWellHeartAndLanterns()
     {
         Island();
         TalkTo("LostLetter");
@@ -321,7 +321,7 @@ public class StoryTests : HostTest
     }
 
     [Fact]
-    public void J30_BookOfTheBlackTower_OpensTakesShovelAndLight_RetriesForACoin_AndGivesTheGem()
+    public void BookOfTheBlackTower_OpensTakesShovelAndLight_RetriesForACoin_AndGivesTheGem()
     {
         Island(s => s.inventory.Add(ItemType.coin));
         var book = Get<BookGemOfBlackTower>("BookGemOfBlackTower");
@@ -383,7 +383,7 @@ public class StoryTests : HostTest
     }
 
     [Fact]
-    public void J31_FunObjects_CanonGuitarBallSignsMilestoneDrawbridgeAndAchievements()
+    public void FunObjects_CanonGuitarBallSignsMilestoneDrawbridgeAndAchievements()
     {
         Island();
         TalkTo("CanonFuse");
